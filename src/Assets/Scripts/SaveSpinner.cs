@@ -1,0 +1,29 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SaveSpinner : MonoBehaviour
+{
+    private FramingSave saveing;
+
+    public Transform saving;
+    
+    private void Start()
+    {
+        DontDestroyOnLoad(gameObject);
+        saveing = GameObject.Find("Save Object").GetComponent<FramingSave>();
+        StartCoroutine(Saving());
+    }
+
+    private IEnumerator Saving()
+    {
+        float time = 0;
+        while(saveing.isSaving && time < 1)
+        {
+            yield return new WaitForEndOfFrame();
+            time += Time.deltaTime;
+            saving.rotation = Quaternion.Euler(0, 0, saving.rotation.eulerAngles.z - 360 * Time.unscaledDeltaTime);
+        }
+        Destroy(gameObject);
+    }
+}

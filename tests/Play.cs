@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// A fresh start of the game through the host, as a player drives it, with what it logs
+public abstract class Play : IDisposable
+{
+    protected readonly List<string> log = new List<string>();
+    readonly string data = Path.Combine(Path.GetTempPath(), "fractioquest-" + Guid.NewGuid());
+
+    protected Play()
+    {
+        Application.persistentDataPath = data;
+        UnityEngine.Random.InitState(7);
+        Engine.log += log.Add;
+    }
+
+    protected void Start(string scene = "App/Intro") => Host.Start(scene, "");
+
+    protected string Run(params string[] commands)
+    {
+        string shown = "";
+        foreach (string command in commands) shown = Host.Run(command);
+        return shown;
+    }
+
+    protected static GameObject Find(string path) => Host.Find(path);
+
+    public virtual void Dispose()
+    {
+        Engine.log -= log.Add;
+        Engine.Reset();
+        if (Directory.Exists(data)) Directory.Delete(data, true);
+    }
+}

@@ -19,6 +19,12 @@ public static class Host
         Engine.RegisterScene("App/Intro", Intro.Layout);
         Engine.RegisterScene("App/Loading", Intro.Loading);
         Engine.RegisterScene("App/Menu", Menu.Layout);
+        Engine.RegisterScene("Game1", Game1.Layout);
+        Engine.RegisterScene("Game2", Game2.Layout);
+        Engine.RegisterScene("Game3", Game3.Layout);
+        Engine.RegisterScene("Game4", Game4.Layout);
+        Engine.RegisterScene("Game5", Game5.Layout);
+        Engine.RegisterScene("Game6", Game6.Layout);
         if (scene != "App/Intro") Engine.Build(Intro.Persistent);
         Engine.LoadScene(scene);
         Engine.Frame();

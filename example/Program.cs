@@ -1,20 +1,25 @@
 using System;
+using System.IO;
 using UnityEngine;
 
-// Starts FractioQuest at App/Intro (or the scene named as the argument) and reads commands from
-// standard input, one a line
+// Starts the Framing server stand-in on loopback, then FractioQuest at App/Intro (or the scene named
+// as the argument), and reads commands from standard input, one a line
 static class Program
 {
     static int Main(string[] args)
     {
         string scene = args.Length > 0 ? args[0] : "App/Intro";
-        Host.Start(scene, "");
-        Console.WriteLine("FractioQuest is running. " + Host.Usage);
-        string line;
-        while (!Engine.quit && (line = Console.ReadLine()) != null)
+        using (FramingServer framing = new FramingServer(Path.Combine(AppContext.BaseDirectory, "accounts.txt")))
         {
-            string shown = Host.Run(line);
-            if (shown != "") Console.WriteLine(shown);
+            framing.saved += save => Console.WriteLine("Framing server saved: " + save);
+            Host.Start(scene, framing.Url);
+            Console.WriteLine("FractioQuest is running. " + Host.Usage);
+            string line;
+            while (!Engine.quit && (line = Console.ReadLine()) != null)
+            {
+                string shown = Host.Run(line);
+                if (shown != "") Console.WriteLine(shown);
+            }
         }
         return 0;
     }

@@ -9,6 +9,7 @@ using Xunit;
 // A fresh start of the game through the host, as a player drives it, with what it logs
 public abstract class Play : IDisposable
 {
+    protected static readonly FramingServer framing = new FramingServer(Path.Combine(AppContext.BaseDirectory, "accounts.txt"));
     protected readonly List<string> log = new List<string>();
     readonly string data = Path.Combine(Path.GetTempPath(), "fractioquest-" + Guid.NewGuid());
 
@@ -19,7 +20,7 @@ public abstract class Play : IDisposable
         Engine.log += log.Add;
     }
 
-    protected void Start(string scene = "App/Intro") => Host.Start(scene, "");
+    protected void Start(string scene = "App/Intro") => Host.Start(scene, framing.Url);
 
     protected string Run(params string[] commands)
     {

@@ -217,7 +217,7 @@ namespace UnityEngine
 
         static GameObject Copy(GameObject source, Transform parent, Dictionary<Object, Object> map, List<GameObject> made)
         {
-            GameObject go = new GameObject(source.name) { tag = source.tag, activeSelf_ = source.activeSelf };
+            GameObject go = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]) { tag = source.tag, activeSelf_ = source.activeSelf };
             roots.Remove(go);
             if (parent != null) { go.transform.parent_ = parent; parent.children.Add(go.transform); }
             else roots.Add(go);
@@ -267,8 +267,9 @@ namespace UnityEngine
                 IEnumerator top = c.stack.Peek();
                 bool more;
                 try { more = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); more = false; c.stack.Clear(); }
+                catch (Exception e) { Debug.LogException(e); c.stack.Clear(); more = false; }
                 if (c.done) return;
+                if (c.stack.Count == 0) { c.done = true; coroutines.Remove(c); return; }
                 if (!more)
                 {
                     c.stack.Pop();

@@ -103,13 +103,13 @@ public class GenericWorkSheet : GenericGetText {
 				modeSelected.transform.GetChild (1).GetChild (j).GetComponent<TextMeshPro> ().text = questions [j];
 				answers.Add (temp [rand].answers [0]);
 				for(int k = 0; k < 4; k++) {
-					positions [k] = modeSelected.transform.GetChild (1).GetChild (0).GetChild (k).transform.position;
+					positions [k] = modeSelected.transform.GetChild (1).GetChild (j).GetChild (k).transform.position;
 					poss.Add (k);
 				}
 				for(int k = 0; k < 4; k++) {
 					int posRand = Random.Range (0, poss.Count);
 					int randomPosi = poss [posRand];
-					modeSelected.transform.GetChild (1).GetChild (0).GetChild (k).transform.position = positions [randomPosi];
+					modeSelected.transform.GetChild (1).GetChild (j).GetChild (k).transform.position = positions [randomPosi];
 					modeSelected.transform.GetChild (1).GetChild (j).GetChild (k).GetChild (0).GetComponent<TextMeshPro> ().text = temp [rand].answers [k];
 					string value = temp [rand].answers [k] + "|" + j.ToString () + "|" + k.ToString ();
 					modeSelected.transform.GetChild (1).GetChild (j).GetChild (k).GetComponent<GenericMenus> ().values [0] = value;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,7 +7,7 @@ using UnityEngine;
 public class TextManager : MonoBehaviour
 {
     private static string language;
-    private static string[][] lines;
+    private static Dictionary<string, string> lines = new Dictionary<string, string>();
 
     public string GetLine(int lineNo)
     {
@@ -18,13 +19,14 @@ public class TextManager : MonoBehaviour
         string selected = GameObject.Find("Save Object").GetComponent<FramingSave>().languageSelected;
         if (selected != language)
         {
-            lines = SheetReader.ReadSheet("TextSystem/" + selected + "/Text", 0, 1, 0);
+            lines.Clear();
+            foreach (string[] row in SheetReader.ReadSheet("TextSystem/" + selected + "/Text", 0, 2, 1))
+            {
+                lines[row[0]] = row[1];
+            }
             language = selected;
         }
-        if (lineNo < 0 || lineNo >= lines.Length)
-        {
-            return string.Empty;
-        }
-        return lines[lineNo][0];
+        string line;
+        return lines.TryGetValue(lineNo.ToString(), out line) ? line : string.Empty;
     }
 }

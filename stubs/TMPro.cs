@@ -59,6 +59,8 @@ namespace TMPro
                         });
                     }
                 }
+                // like TextMesh Pro, room for a few more characters than are shown
+                while (chars.Count < 8) chars.Add(new TMP_CharacterInfo());
                 return new TMP_TextInfo { characterInfo = chars.ToArray() };
             }
         }

@@ -55,7 +55,7 @@ namespace UnityEngine
             if (typeof(T) == typeof(TextAsset) && Files().TryGetValue(path + ".txt", out string text))
                 return new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(text) } as T;
             if (typeof(T) == typeof(AudioClip) && new[] { ".wav", ".ogg", ".mp3" }.Any(e => Files().ContainsKey(path + e)))
-                return new AudioClip { name = Path.GetFileName(path) } as T;
+                return new AudioClip { name = path } as T;
             return null;
         }
 

@@ -56,6 +56,9 @@ namespace UnityEngine.Networking
                     result = Result.ConnectionError;
                 }
             });
+            // Frames run as fast as they can here: a server that answers within a second has answered
+            // by the next frame, as it would have while a pupil played; a slower one goes on on its own
+            task.Wait(TimeSpan.FromSeconds(1));
             return new UnityWebRequestAsyncOperation { done = () => task.IsCompleted };
         }
 

@@ -317,7 +317,8 @@ namespace UnityEngine
         public bool isDone => done();
     }
 
-    // What Unity's serializer keeps: a copy for Instantiate, and empty values where a field would be null
+    // What Unity's serializer keeps: a copy for Instantiate, and empty values (strings, arrays, lists,
+    // [Serializable] classes) where a field would be null
     internal static class Serialization
     {
         static bool IsSerialized(FieldInfo f) =>
@@ -357,7 +358,9 @@ namespace UnityEngine
             {
                 string kind = Kind(f.FieldType);
                 object v = f.GetValue(target);
-                if (v == null && kind == "list")
+                if (v == null && f.FieldType == typeof(string))
+                    f.SetValue(target, "");
+                else if (v == null && kind == "list")
                     f.SetValue(target, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
                 else if (kind == "class")
                 {

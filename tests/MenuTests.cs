@@ -1,0 +1,193 @@
+using System.Net;
+using System.Net.Sockets;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests : Play
+{
+    static FramingSave Save => Find("Save Object").GetComponent<FramingSave>();
+    static string Issue => Find("Login/Issue Box/Text").GetComponent<TextMeshPro>().text;
+
+    void LogIn()
+    {
+        Run("click Login/Box/Username", "type pupil", "key Tab", "type fractions", "key Return", "wait 1");
+    }
+
+    [Fact]
+    public void TheRightPairOpensTheMainMenuThatOpensByItselfOnceLoggedIn()
+    {
+        Start();
+        Run("wait 2.1", "click Login/Box/Username", "type pupil", "key Tab", "type fractions");
+        Assert.Equal("*********", Find("Login/Box/Password").GetComponent<TextMeshPro>().text.Replace("|", ""));
+        Run("key Return", "wait 1");
+        Assert.True(Save.loggedIn);
+        Assert.Equal("P001", Save.participantID);
+        Assert.False(Find("Login").activeSelf);
+        Assert.True(Find("Menu/Main Menu").activeSelf);
+        Run("scene App/Menu", "wait 0.5");
+        Assert.False(Find("Login").activeSelf);
+        Assert.True(Find("Menu/Main Menu").activeSelf);
+    }
+
+    [Fact]
+    public void BlankFieldsAndAWrongPasswordShowTheirMessages()
+    {
+        Start();
+        Run("wait 2.1", "click Login/Login Button");
+        Assert.Equal("Username cannOt be blank", Issue);
+        Run("click Login/Issue Box/Close", "wait 0.5", "click Login/Box/Username", "type pupil", "click Login/Login Button");
+        Assert.Equal("PasswOrd cannOt be blank", Issue);
+        Run("click Login/Issue Box/Close", "wait 0.5", "click Login/Box/Password", "type halves", "key Return", "wait 0.5");
+        Assert.Equal("WrOng username Or passwOrd", Issue);
+        Assert.False(Save.loggedIn);
+        Assert.True(Find("Login").activeSelf);
+    }
+
+    [Fact]
+    public void CancelWhileTheSpinnerTurnsStopsTheLogin()
+    {
+        TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        try
+        {
+            Start();
+            Save.server = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port;
+            Run("wait 2.1", "click Login/Box/Username", "type pupil", "key Tab", "type fractions", "key Return", "wait 2.5");
+            Assert.True(Find("Login/Blocker").GetComponent<BoxCollider>().enabled);
+            Run("click Login/Cancel", "wait 0.5");
+            Assert.False(Find("Login/Blocker").GetComponent<BoxCollider>().enabled);
+            Assert.Equal(Vector3.zero, Find("Login/Spinner").transform.localScale);
+            Assert.False(Save.loggedIn);
+            Assert.True(Find("Login").activeSelf);
+        }
+        finally { silent.Stop(); }
+    }
+
+    [Fact]
+    public void LogOutShowsTheLoginBoxAndTheNextLoginWorks()
+    {
+        Start();
+        Run("wait 2.1");
+        LogIn();
+        Run("click Menu/Main Menu/LogOut", "wait 0.5");
+        Assert.False(Save.loggedIn);
+        Assert.True(Find("Login").activeSelf);
+        Assert.False(Find("Menu/Main Menu").activeSelf);
+        LogIn();
+        Assert.True(Save.loggedIn);
+        Assert.True(Find("Menu/Main Menu").activeSelf);
+    }
+
+    [Fact]
+    public void TheMainMenuSlidesInItsBlimpAndSearchlightMoveAndPlayAndQuitWork()
+    {
+        Start();
+        Run("wait 2.1");
+        LogIn();
+        Assert.Equal(0, Find("Menu/Main Menu/OpenSettings").transform.localPosition.x);
+        Vector3 blimp = Find("Menu/Blimp").transform.position;
+        Quaternion light = Find("Menu/Searchlight").transform.rotation;
+        Run("wait 0.5");
+        Assert.NotEqual(blimp, Find("Menu/Blimp").transform.position);
+        Assert.NotEqual(light.eulerAngles, Find("Menu/Searchlight").transform.rotation.eulerAngles);
+        Run("click Menu/Main Menu/Quit");
+        Assert.True(Engine.quit);
+        Run("click Menu/Main Menu/Play");
+        Assert.Equal("Game1", Engine.activeScene);
+    }
+
+    [Fact]
+    public void TheSlidersSetTheVolumesMuteTogglesAndCloseKeepsThemForTheNextStart()
+    {
+        Start();
+        Run("wait 2.1");
+        LogIn();
+        Run("click Menu/Main Menu/OpenSettings", "wait 0.5",
+            "drag Settings/Panel/Box/Master/Handle -1.5 3", "drag Settings/Panel/Box/Effects/Handle 0 0.5",
+            "drag Settings/Panel/Box/Background/Handle 1.5 -2", "click Settings/Panel/Box/Mute");
+        Assert.Equal(new[] { 0.25f, 0.5f, 0.75f }, new[] { AudioManager.master, AudioManager.effects, AudioManager.background });
+        Assert.True(AudioManager.muted);
+        Assert.Equal(0, AudioListener.volume);
+        Assert.True(Find("Settings/Panel/Box/Mute/Muted").activeSelf);
+        Run("click Settings/Panel/Box/Close", "wait 0.5");
+        Assert.False(Find("Settings/Panel").activeSelf);
+        AudioManager.ChangeVolume(0, 1);
+        Start();
+        Assert.Equal(0.25f, AudioManager.master);
+        Assert.True(AudioManager.muted);
+    }
+
+    [Fact]
+    public void FrenchColoursTheChoiceAndPutsTheDialogueTextsAndGamesInFrench()
+    {
+        Start();
+        Run("wait 2.1");
+        LogIn();
+        Run("click Menu/Main Menu/Languages/French");
+        Assert.Equal(Color.green, Find("Menu/Main Menu/Languages/French").GetComponent<TextMeshPro>().color);
+        Assert.Equal(Color.white, Find("Menu/Main Menu/Languages/English").GetComponent<TextMeshPro>().color);
+        Assert.Equal("French", Save.languageSelected);
+        DialogueReader reader = Find("Dialogue Camera").GetComponent<DialogueReader>();
+        Assert.Equal(3, reader.allInteractions.Count);
+        Assert.Equal("Bienvenue dans FractioQuest !", reader.allInteractions[0][1]);
+        Assert.Equal("numérateur", reader.glossary[1][0]);
+        Assert.Equal("Jouer", Find("Menu/Main Menu/Play/Label").GetComponent<TextMeshPro>().text);
+        Run("click Menu/Main Menu/Play", "wait 0.1");
+        Assert.StartsWith("Fais", Find("Question(Clone)").GetComponent<TextMeshPro>().text);
+    }
+
+    [Fact]
+    public void ALevelBoxPlaysItsAudioInTheChosenLanguageClosesAndPlaysItsGame()
+    {
+        Start();
+        Run("wait 2.1");
+        LogIn();
+        Run("click Menu/Main Menu/Languages/Dutch", "click Menu/Main Menu/OpenWorldView", "click World View/Level 3", "click World View/Level Box 3/Listen");
+        AudioSource audio = Find("World View/Level Box 3").GetComponent<AudioSource>();
+        Assert.Equal("Audio/Dutch/Level3", audio.clip.name);
+        Assert.True(audio.isPlaying);
+        Run("click World View/Level Box 3/Close");
+        Assert.False(audio.isPlaying);
+        Assert.False(Find("World View/Level Box 3").activeSelf);
+        Run("click World View/Level 3", "click World View/Level Box 3/Play");
+        Assert.Equal(2, Find("NotificationCam").GetComponent<GameScript>().game);
+        Assert.Equal("Game3", Engine.activeScene);
+    }
+
+    [Fact]
+    public void TheJournalGivesItsReasonUntilAGameIsFinishedThenTakesWriting()
+    {
+        Start();
+        Run("wait 2.1");
+        LogIn();
+        Run("click Menu/Main Menu/Journal", "wait 0.1");
+        Assert.Contains("Finish a game to open your journal.", Find("Box/0").GetComponent<TextMeshPro>().text);
+        Assert.False(Find("Journal/Page").activeSelf);
+        Find("NotificationCam").GetComponent<GameScript>().journalEntrys = true;
+        Run("scene App/Menu", "wait 0.5", "click Menu/Main Menu/Journal");
+        Assert.True(Find("Journal/Page").activeSelf);
+        Run("click Journal/Page/Entry", "type I like halves", "key LeftArrow", "key Backspace", "key Return");
+        Assert.Equal("I like halvs\n", Find("Journal/Page/Entry").GetComponent<TextEntry>().text);
+    }
+
+    [Fact]
+    public void TheArrowSlidesTheTrayOpenAndClosed()
+    {
+        Start();
+        Run("wait 2.1", "click NotificationCam/Game Bar/Tray/Arrow", "wait 0.5");
+        Assert.Equal(new Vector3(-14, 4.1f, -1), Find("NotificationCam/Game Bar/Tray").transform.position);
+        Run("click NotificationCam/Game Bar/Tray/Arrow", "wait 0.5");
+        Assert.Equal(new Vector3(-16.9f, 4.1f, -1), Find("NotificationCam/Game Bar/Tray").transform.position);
+    }
+
+    [Fact]
+    public void ATapOnAMenuButtonActsAsAClick()
+    {
+        Start();
+        Run("wait 2.1");
+        LogIn();
+        Run("tap Menu/Main Menu/OpenSettings", "wait 0.5");
+        Assert.True(Find("Settings/Panel").activeSelf);
+    }
+}

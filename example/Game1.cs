@@ -54,8 +54,8 @@ static class Game1
         fuse.Add<LineRenderer>(l =>
         {
             l.positionCount = 2;
-            l.SetPosition(0, new Vector3(-14, 0, -0.5f));
-            l.SetPosition(1, new Vector3(-10, 0, -0.5f));
+            l.SetPosition(0, new Vector3(-18, 1, -0.5f));
+            l.SetPosition(1, new Vector3(-17, 1, -0.5f));
         });
         for (int i = 0; i < 3; i++) Sprite("Knot", fuse);
         GameObject fire = Prefab(Sprite("Fire", null));

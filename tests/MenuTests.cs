@@ -9,11 +9,6 @@ public class MenuTests : Play
     static FramingSave Save => Find("Save Object").GetComponent<FramingSave>();
     static string Issue => Find("Login/Issue Box/Text").GetComponent<TextMeshPro>().text;
 
-    void LogIn()
-    {
-        Run("click Login/Box/Username", "type pupil", "key Tab", "type fractions", "key Return", "wait 1");
-    }
-
     [Fact]
     public void TheRightPairOpensTheMainMenuThatOpensByItselfOnceLoggedIn()
     {
@@ -67,14 +62,12 @@ public class MenuTests : Play
     [Fact]
     public void LogOutShowsTheLoginBoxAndTheNextLoginWorks()
     {
-        Start();
-        Run("wait 2.1");
         LogIn();
         Run("click Menu/Main Menu/LogOut", "wait 0.5");
         Assert.False(Save.loggedIn);
         Assert.True(Find("Login").activeSelf);
         Assert.False(Find("Menu/Main Menu").activeSelf);
-        LogIn();
+        Run("click Login/Box/Username", "type pupil", "key Tab", "type fractions", "key Return", "wait 1");
         Assert.True(Save.loggedIn);
         Assert.True(Find("Menu/Main Menu").activeSelf);
     }
@@ -82,8 +75,6 @@ public class MenuTests : Play
     [Fact]
     public void TheMainMenuSlidesInItsBlimpAndSearchlightMoveAndPlayAndQuitWork()
     {
-        Start();
-        Run("wait 2.1");
         LogIn();
         Assert.Equal(0, Find("Menu/Main Menu/OpenSettings").transform.localPosition.x);
         Vector3 blimp = Find("Menu/Blimp").transform.position;
@@ -100,8 +91,6 @@ public class MenuTests : Play
     [Fact]
     public void TheSlidersSetTheVolumesMuteTogglesAndCloseKeepsThemForTheNextStart()
     {
-        Start();
-        Run("wait 2.1");
         LogIn();
         Run("click Menu/Main Menu/OpenSettings", "wait 0.5",
             "drag Settings/Panel/Box/Master/Handle -1.5 3", "drag Settings/Panel/Box/Effects/Handle 0 0.5",
@@ -121,8 +110,6 @@ public class MenuTests : Play
     [Fact]
     public void FrenchColoursTheChoiceAndPutsTheDialogueTextsAndGamesInFrench()
     {
-        Start();
-        Run("wait 2.1");
         LogIn();
         Run("click Menu/Main Menu/Languages/French");
         Assert.Equal(Color.green, Find("Menu/Main Menu/Languages/French").GetComponent<TextMeshPro>().color);
@@ -140,8 +127,6 @@ public class MenuTests : Play
     [Fact]
     public void ALevelBoxPlaysItsAudioInTheChosenLanguageClosesAndPlaysItsGame()
     {
-        Start();
-        Run("wait 2.1");
         LogIn();
         Run("click Menu/Main Menu/Languages/Dutch", "click Menu/Main Menu/OpenWorldView", "click World View/Level 3", "click World View/Level Box 3/Listen");
         AudioSource audio = Find("World View/Level Box 3").GetComponent<AudioSource>();
@@ -158,8 +143,6 @@ public class MenuTests : Play
     [Fact]
     public void TheJournalGivesItsReasonUntilAGameIsFinishedThenTakesWriting()
     {
-        Start();
-        Run("wait 2.1");
         LogIn();
         Run("click Menu/Main Menu/Journal", "wait 0.1");
         Assert.Contains("Finish a game to open your journal.", Find("Box/0").GetComponent<TextMeshPro>().text);
@@ -184,8 +167,6 @@ public class MenuTests : Play
     [Fact]
     public void ATapOnAMenuButtonActsAsAClick()
     {
-        Start();
-        Run("wait 2.1");
         LogIn();
         Run("tap Menu/Main Menu/OpenSettings", "wait 0.5");
         Assert.True(Find("Settings/Panel").activeSelf);

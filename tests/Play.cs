@@ -31,6 +31,13 @@ public abstract class Play : IDisposable
 
     protected static GameObject Find(string path) => Host.Find(path);
 
+    // From the intro to the main menu, logged in
+    protected void LogIn()
+    {
+        Start();
+        Run("wait 2.1", "click Login/Box/Username", "type pupil", "key Tab", "type fractions", "key Return", "wait 1");
+    }
+
     public virtual void Dispose()
     {
         Engine.log -= log.Add;

@@ -93,8 +93,22 @@ namespace UnityEngine
         internal static void AddRoot(GameObject go) { if (!go.asset && !roots.Contains(go)) roots.Add(go); }
         internal static void RemoveRoot(GameObject go) => roots.Remove(go);
         public static IEnumerable<GameObject> Roots() => roots.Where(r => r).ToList();
-        public static IEnumerable<GameObject> SceneObjects() => Roots().SelectMany(r => All(r.transform));
-        static IEnumerable<GameObject> All(Transform t) => new[] { t.gameObject }.Concat(t.children.ToList().SelectMany(All));
+        public static List<GameObject> SceneObjects() => Objects(false);
+        internal static List<GameObject> ActiveObjects() => Objects(true);
+
+        static List<GameObject> Objects(bool activeOnly)
+        {
+            List<GameObject> all = new List<GameObject>();
+            foreach (GameObject root in roots) if (!root.destroyed) Add(root.transform, all, activeOnly);
+            return all;
+        }
+
+        static void Add(Transform t, List<GameObject> all, bool activeOnly)
+        {
+            if (activeOnly && !t.owner.activeSelf_) return;
+            all.Add(t.owner);
+            foreach (Transform child in t.children) Add(child, all, activeOnly);
+        }
 
         // The life cycle
         static void Wake(MonoBehaviour b)

@@ -115,7 +115,7 @@ namespace UnityEngine
     {
         public float orthographicSize = 9;
 
-        public static Camera main => Engine.SceneObjects().Where(g => g.tag == "MainCamera" && g.activeInHierarchy)
+        public static Camera main => Engine.ActiveObjects().Where(g => g.tag == "MainCamera")
             .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c && c.enabled);
 
         float HalfWidth => orthographicSize * Screen.width / Screen.height;
@@ -170,7 +170,7 @@ namespace UnityEngine
     {
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        static List<Collider> Live() => Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.Live).ToList();
+        static List<Collider> Live() => Engine.ActiveObjects().SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled && !c.destroyed).ToList();
 
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) => Hit(Nearest(ray, maxDistance), ray, out hit);
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) => Raycast(new Ray(origin, direction), out hit, float.PositiveInfinity);
@@ -211,19 +211,20 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            foreach (Rigidbody rb in Engine.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Rigidbody>()).Where(r => r && r.useGravity && !r.isKinematic))
+            foreach (Rigidbody rb in Engine.ActiveObjects().SelectMany(g => g.components.OfType<Rigidbody>()).Where(r => r.useGravity && !r.isKinematic))
             {
                 rb.velocity = rb.velocity + new Vector3(0, -9.81f * Time.deltaTime, 0);
                 rb.transform.position = rb.transform.position + rb.velocity * Time.deltaTime;
             }
             List<Collider> live = Live();
+            Bounds[] box = live.Select(c => c.bounds).ToArray();
+            bool[] reacts = live.Select(c => c.isTrigger || c.GetComponent<Rigidbody>() != null).ToArray();
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < live.Count; i++)
                 for (int j = i + 1; j < live.Count; j++)
                 {
                     Collider a = live[i], b = live[j];
-                    if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger || a.GetComponent<Rigidbody>() || b.GetComponent<Rigidbody>())) continue;
-                    if (Overlap(a.bounds, b.bounds)) now.Add(a.id < b.id ? (a, b) : (b, a));
+                    if ((reacts[i] || reacts[j]) && a.owner != b.owner && Overlap(box[i], box[j])) now.Add(a.id < b.id ? (a, b) : (b, a));
                 }
             foreach (var (a, b) in now.Where(p => !touching.Contains(p)).ToList()) Trigger("OnTriggerEnter", a, b);
             foreach (var (a, b) in touching.Where(p => !now.Contains(p) && p.Item1.Live && p.Item2.Live).ToList()) Trigger("OnTriggerExit", a, b);

@@ -67,7 +67,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return Engine.SceneObjects().Where(g => g.activeInHierarchy)
+            return Engine.ActiveObjects()
                 .SelectMany(g => typeof(GameObject) == typeof(T) ? new Object[] { g } : g.components.Cast<Object>())
                 .OfType<T>().Where(o => o && (!(o is Behaviour b) || b.enabled)).ToArray();
         }
@@ -170,11 +170,11 @@ namespace UnityEngine
                 if (t != null) return t.gameObject;
             }
             if (path.Length == 1)
-                return Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+                return Engine.ActiveObjects().FirstOrDefault(g => g.name == name);
             return null;
         }
 
-        public static GameObject FindGameObjectWithTag(string tag) => Engine.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
+        public static GameObject FindGameObjectWithTag(string tag) => Engine.ActiveObjects().FirstOrDefault(g => g.tag == tag);
     }
 
     public class Component : Object

@@ -146,7 +146,8 @@ public class Game1Tests : Play
         Run("click Wires/0", "click Connect Cut/Connect", "click Wires/0", "click Connect Cut/Cut", "click Wires/0", "click Connect Cut/Connect");
         Assert.Equal(new[] { 0.5f, 0.25f, 0.125f }, Wires());
         Assert.Equal(3, Settings.dragables.transform.childCount);
-        Assert.Equal(1, Settings.tutorials.transform.GetChild(3).GetComponent<GennericTutorial>().currentStage);
+        GennericTutorial tutorial = Settings.tutorials.transform.GetChild(3).GetComponent<GennericTutorial>();
+        Assert.Equal(new[] { false, true }, tutorial.stages.Select(t => t.stageObjects[0].activeSelf));
         Answer(4, Solve(4));
         Assert.True(Board(4).completed);
         Assert.Equal(1, Settings.numCorrect);

@@ -110,7 +110,7 @@ public class GennericTutorial : MonoBehaviour
 
                         //Add pulse
                         newTextBox.AddComponent<GenericPulse>();
-                        newTextBox.GetComponent<GenericPulse>().ChangePulse(true, false, 1.05f, 2, 1);
+                        newTextBox.GetComponent<GenericPulse>().ChangePulse(true, true, 1.05f, 2, 1);
 
                         if (childToThis)
                         {

@@ -82,7 +82,6 @@ namespace UnityEngine
             return values;
         }
 
-        public static bool HasKey(string key) => Values().ContainsKey(key);
         public static float GetFloat(string key, float defaultValue = 0) =>
             Values().TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
         public static void SetFloat(string key, float value) => Values()[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
@@ -156,9 +155,8 @@ namespace UnityEngine
 
     public class TouchScreenKeyboard
     {
-        public string text;
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type, bool autocorrection, bool multiline, bool secure) =>
-            new TouchScreenKeyboard { text = text };
+            new TouchScreenKeyboard();
     }
 
     public static class GUIUtility

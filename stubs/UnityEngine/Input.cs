@@ -162,7 +162,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool useGravity = true;
-        public bool isKinematic;
         public Vector3 velocity = Vector3.zero;
     }
 
@@ -211,7 +210,7 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            foreach (Rigidbody rb in Engine.ActiveObjects().SelectMany(g => g.components.OfType<Rigidbody>()).Where(r => r.useGravity && !r.isKinematic))
+            foreach (Rigidbody rb in Engine.ActiveObjects().SelectMany(g => g.components.OfType<Rigidbody>()).Where(r => r.useGravity))
             {
                 rb.velocity = rb.velocity + new Vector3(0, -9.81f * Time.deltaTime, 0);
                 rb.transform.position = rb.transform.position + rb.velocity * Time.deltaTime;

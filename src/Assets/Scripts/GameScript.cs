@@ -20,7 +20,8 @@ public class GameScript : MonoBehaviour
     public bool journalEntrys;
 
     private int step;
-    private string playing;
+    //The main camera of the game being played: a new one is a new game
+    private GameObject playing;
 
     void Awake()
     {
@@ -35,14 +36,13 @@ public class GameScript : MonoBehaviour
     //Sends the next step of the open game on the next frame; after the last, goes back to the menu
     public void NextStep()
     {
-        string scene = SceneManager.GetActiveScene().name;
-        if (scene != playing)
+        if (Camera.main.gameObject != playing)
         {
-            playing = scene;
+            playing = Camera.main.gameObject;
             step = 0;
             for (int i = 0; i < games.Length; i++)
             {
-                if (games[i].scene == scene)
+                if (games[i].scene == SceneManager.GetActiveScene().name)
                 {
                     game = i;
                 }
@@ -62,7 +62,6 @@ public class GameScript : MonoBehaviour
         else
         {
             journalEntrys = true;
-            playing = null;
             LoadingScreen.stage = "App/Menu";
             SceneManager.LoadScene("App/Loading");
         }

@@ -169,10 +169,11 @@ public class Game3Tests : Play
     {
         string[][] slots = { new[] { "XYZ", "NUM", "FRAC" }, new[] { "NUM", "FRAC" }, new[] { "FRAC1", "FRAC2" } };
         Start("Game3");
+        Run("wait 0.1");
         foreach (string language in new[] { "English", "French", "Dutch" })
         {
             Find("Save Object").GetComponent<FramingSave>().languageSelected = language;
-            Run("scene Game3", "wait 0.1");
+            if (language != "English") Run("scene Game3", "wait 0.1");
             game = Find("Main Camera").GetComponent<G3Stage1Settings>();
             for (int level = 1; level <= 3; level++)
             {
@@ -181,6 +182,7 @@ public class Game3Tests : Play
             }
             Assert.Equal(game.obstacleSprites.Length, game.text.Count(row => row[0] == "Obstacle"));
             Assert.All(new[] { "1", "2", "3" }, w => Assert.True(game.text.Count(row => row[0] == "Worksheet" + w) >= 4));
+            Assert.DoesNotMatch("XYZ|NUM|FRAC", Text("Junk/0/Question"));
         }
     }
 }

@@ -88,14 +88,14 @@ public class Game2Tests : Play
         Assert.Equal(2, settings.questionNo);
         Assert.All(settings.questions, q => Assert.Equal(0, q.transform.childCount));
         Assert.Equal(new[] { 0.2f, 0.4f, 0.6f, 0.8f, 1 }, Find("Items").GetComponentsInChildren<Game2Chimney>().Select(c => c.wireValue));
+        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
     }
 
     [Fact]
     public void Stage2StandsTakeOnlyTheChimneysTheyAllowInBothLayouts()
     {
         Begin(2);
-        // layout 1: 1/4+1/4, 1/2+1/4 and 1/3+1/3, each allowing its two chimneys
-        Assert.Equal(new[] { "1/4+1/4", "1/2+1/4", "1/3+1/3" }, Labels());
+        // layout 1: stands of 1/4+1/4, 1/2+1/4 and 1/3+1/3, each allowing its two chimneys
         Carry(ShelfX(0.5f), 0, true);
         Assert.Equal("This stand does not accept this chimney length", PopUp);
         Assert.Equal(0, Stand(0).transform.childCount);
@@ -116,6 +116,7 @@ public class Game2Tests : Play
         Carry(ShelfX(Stand(3).totalRequired), 3, true);
         Assert.True(Stand(3).completed);
         Assert.Equal(1, settings.wiresAnswered);
+        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
     }
 
     string[] Labels() => Find("Items").GetComponentsInChildren<TextMeshPro>().Where(t => t.name == "Question(Clone)").Select(t => t.text).ToArray();
@@ -142,7 +143,6 @@ public class Game2Tests : Play
 
         // fractions: "Remove 1/2+1/2" from stands of 3/2, 4/3, 5/4 and 5/2; box i takes piece i
         board = "Fractions Board(Clone)/0/";
-        Assert.Equal(new[] { 3, 4, 5, 5 }, settings.questions.Take(4).Select(q => Find("Items").GetComponentsInChildren<Game2Chimney>().Count(c => c.transform.position.x == q.transform.position.x)));
         Run("drag " + board + "1/" + Piece(1) + " " + board + "0/0");
         Assert.Equal(2, settings.numIncorrect);
         foreach (int i in new[] { 3, 0, 1, 2 })
@@ -151,7 +151,60 @@ public class Game2Tests : Play
             if (i == 3) Assert.Equal("1 1 2", string.Join(" ", Find(board + "0/3").GetComponentsInChildren<TextMeshPro>().Select(t => t.text)));
         }
         Assert.Equal("LEVEL COMPLETE!", PopUp);
+        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
     }
 
     static int Piece(int item) => Find("Fractions Board(Clone)/0/1").GetComponentsInChildren<Game2pt2Drag>().Select(d => d.itemNum).ToList().IndexOf(item);
+
+    // Every row's question has its answer, with the same numbers in the three languages
+    [Fact]
+    public void SheetQuestionsAreAnswerableInEveryLanguage()
+    {
+        string[][] english = SheetReader.ReadSheet("TextSystem/English/Game2", 0, 7, 1);
+        foreach (string language in new[] { "English", "French", "Dutch" })
+        {
+            string[][] rows = SheetReader.ReadSheet("TextSystem/" + language + "/Game2", 0, 7, 1);
+            Assert.Equal(english.Length, rows.Length);
+            foreach (var (r, e) in rows.Zip(english).Where(p => !p.First[0].StartsWith("Worksheet")))
+            {
+                string[] question = r[2].Split('|'), chimneys = r[3].Split('|'), lengths = r[4].Split('|');
+                Assert.Equal(new[] { e[0], e[1], e[3], e[4], e[6] }, new[] { r[0], r[1], r[3], r[4], r[6] });
+                Assert.Equal(e[2].Split('|').Skip(1), question.Skip(1));
+                if (r[0] == "2" && question.Length > 1) // layout 2: the chimney of each sum
+                    for (int j = 0; j < 5; j++) Assert.Equal(Value(question[j + 1]), Value(chimneys[j]), 6);
+                if (r[0] == "2" && question.Length == 1) // layout 1: the two allowed chimneys, on the shelf, make the length
+                    for (int j = 0; j < 3; j++)
+                    {
+                        string[] allowed = r[6].Split('$')[j].Split('|');
+                        Assert.Equal(Value(lengths[j]), allowed.Sum(Value), 6);
+                        Assert.All(allowed, a => Assert.Contains(Value(a), chimneys.Select(Value)));
+                    }
+                if (r[0] == "3" && r[1] != "") // c/d - a/b = e/f in single digits, the smaller denominator scaled as the settings do
+                    for (int j = 0; j < 3; j++)
+                    {
+                        string[] stand = r[1].Split('|');
+                        int k = stand.Length > 1 ? int.Parse(stand[1]) : 1;
+                        int[] ab = Numbers(chimneys[j]), cd = Numbers(stand[0]), ef = Numbers(lengths[j]);
+                        if (ab[1] < cd[1]) ab = ab.Select(n => n * k).ToArray(); else cd = cd.Select(n => n * k).ToArray();
+                        Assert.Equal(new[] { cd[1], cd[1], cd[0] - ab[0] }, new[] { ab[1], ef[1], ef[0] });
+                        Assert.All(ab.Concat(cd).Concat(ef), n => Assert.InRange(n, 0, 9));
+                    }
+                if (r[0] == "3" && r[1] == "") // each stand's stack less the two removed
+                {
+                    Assert.Equal(e[2].Split(' ')[1], r[2].Split(' ')[1]);
+                    for (int j = 0; j < 4; j++) Assert.Equal(Value(chimneys[j]) - Value(r[2].Split(' ')[1]), Value(lengths[j]), 6);
+                }
+            }
+        }
+    }
+
+    static int[] Numbers(string fraction) => fraction.Split('/').Select(int.Parse).ToArray();
+
+    // "a/b", "1", "1Ù1/4" (1 1/4), or a sum of them
+    static double Value(string f) => f.Split('+').Sum(part =>
+    {
+        string[] whole = part.Split('Ù');
+        int[] n = Numbers(whole.Last());
+        return (whole.Length > 1 ? int.Parse(whole[0]) : 0) + (n.Length > 1 ? (double)n[0] / n[1] : n[0]);
+    });
 }

@@ -225,8 +225,8 @@ namespace UnityEngine
                     Collider a = live[i], b = live[j];
                     if ((reacts[i] || reacts[j]) && a.owner != b.owner && Overlap(box[i], box[j])) now.Add(a.id < b.id ? (a, b) : (b, a));
                 }
-            foreach (var (a, b) in now.Where(p => !touching.Contains(p)).ToList()) Trigger("OnTriggerEnter", a, b);
             foreach (var (a, b) in touching.Where(p => !now.Contains(p) && p.Item1.Live && p.Item2.Live).ToList()) Trigger("OnTriggerExit", a, b);
+            foreach (var (a, b) in now.Where(p => !touching.Contains(p)).ToList()) Trigger("OnTriggerEnter", a, b);
             touching = now;
         }
 

@@ -16,11 +16,12 @@ public class Game5Tests : Play
     }
 
     // The child of a button group whose GenericMenus sends the value
-    static int Sending(string group, string value, int at = 0) =>
-        Enumerable.Range(0, Find(group).transform.childCount).First(i => Find(group + "/" + i).GetComponent<GenericMenus>()?.values[at] == value);
+    static int Sending(string group, string value) =>
+        Enumerable.Range(0, Find(group).transform.childCount).First(i => Find(group + "/" + i).GetComponent<GenericMenus>()?.values[0] == value);
 
-    // The measures the step's recipe text asks for: the chosen amount's place, one more where the list starts past 0
-    static int Measures => int.Parse(Step[0].Substring("CONVERSION".Length)) + (Step[1].Split(',')[0] != "0" ? 1 : 0);
+    // The measures the recipe text asks for: its amount (chosen from column 1) over the measure (column 2)
+    static int Measures => (int)System.Math.Round(Value(Step[1].Split(',')[int.Parse(Step[0].Substring("CONVERSION".Length))]) / Value(Step[2]));
+    static double Value(string amount) => amount.Split(' ').Sum(p => p.Contains('/') ? double.Parse(p.Split('/')[0]) / double.Parse(p.Split('/')[1]) : double.Parse(p));
 
     // Does the current step right, as the recipe says
     void Do()
@@ -185,15 +186,21 @@ public class Game5Tests : Play
         Assert.All(Enumerable.Range(0, 4), j => Assert.StartsWith("How many", Shown("Worksheet/Sheet/Mode Sheets/Fill In/Questions/" + j)));
     }
 
-    // Each language's sheet: the same steps, answers and animations as the English one, in its own words
+    // The sheets: amounts that fit their measures; the same steps, answers and animations in each language, in its own words
     [Fact]
-    public void TheFrenchAndDutchSheetsGiveTheEnglishRecipesInTheirOwnWords()
+    public void TheSheetsAmountsFitTheirMeasuresAndFrenchAndDutchGiveTheEnglishRecipesInTheirOwnWords()
     {
         Begin();
         string Codes() => string.Join("\n", Potions.recipes.SelectMany(r => r.questionType.Select((t, i) =>
             string.Join("|", t.Select((x, k) => k == 0 ? x.TrimEnd("0123456789".ToCharArray()) : k == 3 && t.Length > 4 ? "" : x))
             + (r.errorMessage[i] == "animation" ? " A" : r.errorMessage[i] == "" ? " -" : " M"))));
         string english = Codes();
+        // each amount that a recipe may ask for is the count of measures that the game checks
+        foreach (string[] t in Potions.recipes.SelectMany(r => r.questionType).Where(t => t[0].StartsWith("CONVERSION")))
+        {
+            string[] amounts = t[1].Split(',');
+            for (int z = 1; z < amounts.Length; z++) Assert.Equal(z + (amounts[0] != "0" ? 1 : 0), Value(amounts[z]) / Value(t[2]), 6);
+        }
         foreach (string[] language in new[] { new[] { "French", "Prends un chaudron.", "Recette" }, new[] { "Dutch", "Pak een ketel.", "Recept" } })
         {
             Find("Save Object").GetComponent<FramingSave>().languageSelected = language[0];

@@ -28,7 +28,7 @@ static class Parts
     {
         Labelled(Button("Help", null, 14.5f, 8, "OpenHelp", cam).Size(2, 1), 27);
         GameObject help = Obj("Help Menu", null, 0, 0, -6).Hide();
-        Sprite("Background", help).Size(32, 18);
+        Sprite("Background", help).Size(32, 18).Add<BoxCollider>();
         Labelled(Button("Back", help, 14, -8, "Back", cam).Size(3, 1), 24);
         GameObject pages = Obj("Pages", help, 0, 0, -0.5f);
         Line("Title", pages, 27, 0, 7);
@@ -47,6 +47,7 @@ static class Parts
     {
         GameObject worksheet = Obj("Worksheet", null, 0, 0, -5).Hide();
         GameObject page = Sprite("Sheet", worksheet);
+        page.Add<BoxCollider>(c => c.size = new Vector3(32, 18, 1));
         GameObject modes = Obj("Modes", page);
         for (int i = 0; i < 3; i++) Labelled(Button("Mode " + (i + 1), modes, -8 + 8 * i, 0, "StartSheet", worksheet, i.ToString()).Size(6, 2), 29 + i);
         GameObject sheets = Obj("Mode Sheets", page);

@@ -1,0 +1,168 @@
+using System.Globalization;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+// Game6, the maze: the robot starts on square (1, 1); the first crate, question type 1 (one step),
+// is at (4, 1), three squares to its right; crate 8 (type 8, two steps) is at (5, 5)
+public class Game6Tests : Play
+{
+    static readonly string[] colours = { "Red", "Blue", "Green", "Yellow" };
+
+    Level6GameSettings Game => Find("Main Camera").GetComponent<Level6GameSettings>();
+
+    // Clicks the middle of the square beside the robot, one each way ("R", "L", "U", "D"), and waits for the walk
+    void Walk(string moves)
+    {
+        foreach (char move in moves)
+        {
+            Vector2 to = (Vector2)Game.bottomLeft + (Game.roboGridPos
+                + (move == 'R' ? new Vector2(1, 0) : move == 'L' ? new Vector2(-1, 0) : move == 'U' ? new Vector2(0, 1) : new Vector2(0, -1))) * 1.7f;
+            Run(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", to.x, to.y), "wait 0.6");
+        }
+    }
+
+    // Clicks the right or a wrong answer of the question shown; returns its bomb colour
+    int Answer(bool right)
+    {
+        GameObject shown = Game.questions.Single(q => q.activeSelf);
+        int button = Enumerable.Range(1, 4).First(i => (shown.transform.GetChild(i).GetComponent<GenericMenus>().values[0] == "correct") == right);
+        Run("click Question(Clone)/" + button);
+        return int.Parse(shown.transform.GetChild(button).GetComponent<GenericMenus>().values[1]);
+    }
+
+    static bool Shown(string text) => Engine.SceneObjects().Any(g => g.GetComponent<TextMeshPro>() is TextMeshPro t && t.text == text);
+
+    [Fact]
+    public void AClickBesideTheRobotWalksOneSquareWallsStopItAndACrateShowsItsQuestion()
+    {
+        Start("Game6");
+        Run("wait 0.1");
+        Walk("D");
+        Assert.True(Game.roboGridPos == new Vector2(1, 1));
+        Walk("R");
+        Assert.True(Game.roboGridPos == new Vector2(2, 1));
+        Assert.True(Find("Robot").transform.position == new Vector3(-8.5f, -8.3f, -0.5f));
+        Walk("RR");
+        Assert.True(Game.roboGridPos == new Vector2(3, 1));
+        GameObject question = Game.questions[0];
+        Assert.True(question.activeSelf);
+        Assert.Equal(Game.questionsCreated[0].questions[0].Split('£')[0], question.transform.GetChild(0).GetComponent<TextMeshPro>().text);
+        Assert.StartsWith("Shaded:", question.transform.GetChild(0).GetComponent<TextMeshPro>().text);
+        Walk("L");
+        Assert.False(question.activeSelf);
+        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
+    public void AnAnswerDropsItsBombThatExplodesAfterThreeSecondsAWrongOneIsCountedARightOneBreaksTheCrateAndTheBlastHurts()
+    {
+        Start("Game6");
+        Run("wait 0.1");
+        Walk("RRR");
+        GameObject crate = Game.Qs.transform.GetChild(0).gameObject;
+        int colour = Answer(false);
+        GameObject bomb = Find(colours[colour] + " Bomb(Clone)");
+        Assert.True(bomb.transform.position == new Vector3(-6.8f, -6.8f, -0.1f));
+        Walk("LL");
+        Run("wait 1.5");
+        Assert.True(bomb);
+        Run("wait 0.2");
+        Assert.False(bomb);
+        Assert.Equal(Game.exploColors[colour], Find("Explosion(Clone)").GetComponent<SpriteRenderer>().color);
+        Assert.Equal(1, Game.numIncorrect);
+        Assert.True(crate);
+        Assert.Equal(3, Game.health);
+
+        Walk("RRR");
+        Answer(true);
+        Run("wait 3.1");
+        Assert.False(crate);
+        Assert.Equal(1, Game.numCorrect);
+        Assert.Equal(2, Game.health);
+        Assert.Equal(Game.healthColours[1], Game.healthBar.GetComponent<SpriteRenderer>().sprite);
+        Assert.Equal("fractions_mixed", Game.answeredTopics[0].topic_key);
+        Assert.Equal(2, Game.answeredTopics[0].num_asked);
+        Assert.Equal(1, Game.answeredTopics[0].num_correct);
+    }
+
+    [Fact]
+    public void NoHealthLeftEndsTheGame()
+    {
+        Start("Game6");
+        Run("wait 0.1");
+        Walk("RRR");
+        Game.health = 1;
+        Answer(false);
+        Run("wait 3.1");
+        Assert.False(Game.healthBar.activeSelf);
+        Assert.True(Shown("LEVEL COMPLETE!"));
+        Run("wait 1.6");
+        Assert.Null(Find("Main Camera")?.GetComponent<Level6GameSettings>());
+    }
+
+    [Fact]
+    public void ABrokenCrateLeavesABoostTakenByWalkingOntoIt()
+    {
+        Start("Game6");
+        Run("wait 0.1");
+        Walk("RRR");
+        Answer(true);
+        Walk("LL");
+        Run("wait 2");
+        // with the seed the first crate leaves a speed boost
+        GameObject boost = Find("Speed Boost(Clone)");
+        Assert.True(boost.transform.position == new Vector3(-5.1f, -6.8f, 0));
+        Walk("RRR");
+        Assert.False(boost);
+        Assert.True(Shown("Speed Boost!"));
+        Run("click -6.8 -6.8", "wait 0.1");
+        Assert.Equal(3, Find("Robot").GetComponent<Animator>().speed);
+        Run("wait 0.3");
+        Assert.True(Game.roboGridPos == new Vector2(3, 1));
+        Assert.Equal(1, Find("Robot").GetComponent<Animator>().speed);
+    }
+
+    [Fact]
+    public void ATwoStepCrateShowsItsNextStepAfterARightAnswerAndBreaksAfterTheLast()
+    {
+        Start("Game6");
+        Run("wait 0.1");
+        Walk("RRR");
+        Answer(true);
+        Walk("LL");
+        Run("wait 2");
+        Walk("RRRUURUU");
+        GameObject crate = Game.Qs.GetComponentsInChildren<Level6Question>().Single(q => q.questionType == 7).gameObject;
+        Assert.True(crate.transform.position == new Vector3(-3.4f, 0, 0));
+        Assert.Equal(2, Game.questionsCreated[7].questions.Count);
+        for (int step = 0; step < 2; step++)
+        {
+            Assert.Equal(Game.questionsCreated[7].questions[step].Split('£')[0], Game.questions[7].transform.GetChild(0).GetComponent<TextMeshPro>().text);
+            Answer(true);
+            Walk("DL");
+            Run("wait 2.5");
+            Assert.Equal(step == 0, (bool)crate);
+            Walk("RUU");
+        }
+        Assert.Equal(3, Game.numCorrect);
+    }
+
+    [Fact]
+    public void BreakingAllEighteenCratesEndsTheStage()
+    {
+        Start("Game6");
+        Run("wait 0.1");
+        Level6Question[] crates = Game.Qs.GetComponentsInChildren<Level6Question>();
+        Assert.Equal(18, crates.Length);
+        foreach (Level6Question crate in crates.Skip(1))
+            while (crate.step < Game.questionsCreated[crate.questionType].questions.Count) crate.DamageWall();
+        Assert.False(Shown("LEVEL COMPLETE!"));
+        Walk("RRR");
+        Answer(true);
+        Walk("LL");
+        Run("wait 2");
+        Assert.True(Shown("LEVEL COMPLETE!"));
+    }
+}

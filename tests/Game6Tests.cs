@@ -71,6 +71,7 @@ public class Game6Tests : Play
         Run("wait 0.2");
         Assert.False(bomb);
         Assert.Equal(Game.exploColors[colour], Find("Explosion(Clone)").GetComponent<SpriteRenderer>().color);
+        Assert.Equal(new[] { -85, -68, -51 }, Engine.SceneObjects().Where(g => g.name == "Explosion(Clone)").Select(g => (int)System.Math.Round(g.transform.position.x * 10)).OrderBy(x => x));
         Assert.Equal(1, Game.numIncorrect);
         Assert.True(crate);
         Assert.Equal(3, Game.health);
@@ -147,6 +148,39 @@ public class Game6Tests : Play
             Walk("RUU");
         }
         Assert.Equal(3, Game.numCorrect);
+    }
+
+    // Each language's sheet, as the game reads it (loaded again through the LevelJumper): every question
+    // that GenerateQuestions can pick, the same steps in each language, four answers a step that the
+    // game can show (a fraction is "n/d" or "w n/d")
+    [Fact]
+    public void EachLanguageHoldsEveryQuestionTheGameCanPickWithFourAnswersAStep()
+    {
+        int[] counts = { 10, 20, 10, 10, 10, 18, 16, 10, 20, 20, 15, 10, 10, 14, 15, 20, 20, 20 };
+        Start("Game6");
+        string[] languages = { "English", "French", "Dutch" }, biggest = { "Which fraction", "Quelle fraction", "Welke breuk" };
+        string[,,] english = null;
+        for (int l = 0; l < 3; l++)
+        {
+            Find("Save Object").GetComponent<FramingSave>().languageSelected = languages[l];
+            Run("key 1", "key 6", "wait 0.1");
+            string[,,] all = Game.allQuestions;
+            english = english ?? all;
+            Assert.StartsWith(biggest[l], all[3, 0, 0]);
+            for (int type = 0; type < 18; type++)
+                for (int q = 0; q < 20; q++)
+                {
+                    Assert.Equal(q < counts[type], all[type, q, 0] != null);
+                    for (int step = 0; step < 5; step++)
+                    {
+                        Assert.Equal(english[type, q, step] == null, all[type, q, step] == null);
+                        if (all[type, q, step] == null) continue;
+                        string[] answers = all[type, q, step].Split('£')[1].Split('|');
+                        Assert.Equal(4, answers.Distinct().Count());
+                        Assert.All(answers.Where(a => a.Contains("/")), a => Assert.Matches(@"^(\d+ )?\d+/[1-9]\d*$", a));
+                    }
+                }
+        }
     }
 
     [Fact]

@@ -65,8 +65,11 @@ public class Game6Tests : Play
         int colour = Answer(false);
         GameObject bomb = Find(colours[colour] + " Bomb(Clone)");
         Assert.True(bomb.transform.position == new Vector3(-6.8f, -6.8f, -0.1f));
-        Walk("LL");
-        Run("wait 1.5");
+        Walk("LR");
+        Assert.True(Game.roboGridPos == new Vector2(2, 1));
+        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        Walk("L");
+        Run("wait 0.8");
         Assert.True(bomb);
         Run("wait 0.2");
         Assert.False(bomb);

@@ -62,7 +62,7 @@ public class Level6GameSettings : GenericGetText {
     private float walkSpeed = 2f;
     private int blastRadius = 1;
 
-    private bool[] collisions = { false, true, true, true, false, false };
+    private bool[] collisions = { false, true, true, true, false, false, true, true };
 
     public Color[] exploColors;
     public Camera mapCam;

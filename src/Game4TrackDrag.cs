@@ -163,7 +163,7 @@ public class Game4TrackDrag : MonoBehaviour
                     measurementTotal.transform.GetChild(i).transform.position = measurementTotal.transform.GetChild(i - 1).GetChild(1).transform.position + new Vector3(0, 0f, -0.001f);
                 }
             }
-            measurementTotal.GetComponent<Game4Settings>().total -= wireValue;
+            settings.total -= wireValue;
             Destroy(gameObject);
         }
     }

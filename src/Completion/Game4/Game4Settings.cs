@@ -92,6 +92,7 @@ public class Game4Settings : GenericGetText
         questionNo = 0;
         timer = 0;
         answeredTopics.Clear();
+        quests.Clear();
         tutorials.transform.GetChild(stage).gameObject.SetActive(true);
         for (int i = 0; i < text.Length; i++)
         {

@@ -114,7 +114,7 @@ public class Game4Tests : Play
         At(settings.background, -32, 0, 0);
         Dictionary<Vector2, Game4Grid> cells = Cells();
         Game4Grid trap = cells.Values.Single(c => c.sandTrap);
-        Match said = Regex.Match(Text("Junk/0"), "^Avoid building on the square (.+) the (cactus|lake).$");
+        Match said = Regex.Match(Text("Junk/0"), @"^Avoid building on the square (.+) the (\w+)\.$");
         Vector2 side = new Dictionary<string, Vector2> { ["to the left of"] = new Vector2(-1, 0), ["to the right of"] = new Vector2(1, 0), ["above"] = new Vector2(0, 1), ["below"] = new Vector2(0, -1) }[said.Groups[1].Value];
         Assert.Equal(said.Groups[2].Value + "(Clone)", cells[trap.gridPos - side].transform.GetChild(0).name);
 

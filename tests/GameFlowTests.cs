@@ -97,8 +97,21 @@ public class GameFlowTests : Play
         Start("Game1");
         Run("wait 0.1");
         Camera.main.SendMessage("OpenWorksheet");
-        Run("click Worksheet/Sheet/Modes/Mode 1");
         GenericWorkSheet sheet = Find("Worksheet").GetComponent<GenericWorkSheet>();
+        Run("click Worksheet/Sheet/Modes/Mode 3");
+        Transform question = Find(Sheets + "Multiple Choice/Questions/0").transform;
+        int right = question.Cast<Transform>().ToList().FindIndex(t => t.GetChild(0).GetComponent<TextMeshPro>().text == sheet.answers[0]);
+        Run("click " + Sheets + "Multiple Choice/Questions/0/" + (right + 1) % 4, "click " + Sheets + "Multiple Choice/Questions/0/" + right);
+        Assert.Equal(Color.green, question.GetComponent<TextMeshPro>().color);
+        Assert.Equal("Choice Selected", question.GetChild(right).GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal("Choice", question.GetChild((right + 1) % 4).GetComponent<SpriteRenderer>().sprite.name);
+        // every question's answers are shuffled, the right one (its first) not always in the first place
+        Assert.Contains(Enumerable.Range(1, 3), j => Find(Sheets + "Multiple Choice/Questions/" + j + "/0").transform.localPosition.x != -3);
+        Run("click " + Sheets + "Multiple Choice/Back");
+        Assert.True(Find("Worksheet/Sheet/Modes").activeSelf);
+        Assert.False(Find(Sheets + "Multiple Choice").activeSelf);
+
+        Run("click Worksheet/Sheet/Modes/Mode 1");
         for (int j = 0; j < 4; j++)
             Assert.Contains(sheet.ws, w => w.worksheetmode == "Worksheet1" && w.questionText == Text(Sheets + "Fill In/Questions/" + j) && w.answers[0] == sheet.answers[j]);
         Transform answers = Find(Sheets + "Fill In/Answers").transform;
@@ -112,17 +125,6 @@ public class GameFlowTests : Play
             Assert.Equal(marked ? Color.green : Color.red, Find(Sheets + "True Or False/Questions/" + j).GetComponent<TextMeshPro>().color);
         }
         Assert.Equal("True Selected", Find(Sheets + "True Or False/Questions/0/True").GetComponent<SpriteRenderer>().sprite.name);
-
-        Run("click " + Sheets + "True Or False/Back", "click Worksheet/Sheet/Modes/Mode 3");
-        Transform question = Find(Sheets + "Multiple Choice/Questions/0").transform;
-        int right = question.Cast<Transform>().ToList().FindIndex(t => t.GetChild(0).GetComponent<TextMeshPro>().text == sheet.answers[0]);
-        Run("click " + Sheets + "Multiple Choice/Questions/0/" + (right + 1) % 4, "click " + Sheets + "Multiple Choice/Questions/0/" + right);
-        Assert.Equal(Color.green, question.GetComponent<TextMeshPro>().color);
-        Assert.Equal("Choice Selected", question.GetChild(right).GetComponent<SpriteRenderer>().sprite.name);
-        Assert.Equal("Choice", question.GetChild((right + 1) % 4).GetComponent<SpriteRenderer>().sprite.name);
-        Run("click " + Sheets + "Multiple Choice/Back");
-        Assert.True(Find("Worksheet/Sheet/Modes").activeSelf);
-        Assert.False(Find(Sheets + "Multiple Choice").activeSelf);
     }
 
     [Fact]

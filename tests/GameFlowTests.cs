@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using TMPro;
 using UnityEngine;
@@ -53,13 +52,12 @@ public class GameFlowTests : Play
     [Fact]
     public void TheSaveSpinnerTurnsWhileTheServerHasNotAnswered()
     {
-        TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
-        silent.Start();
+        TcpListener silent = Silent();
         try
         {
             Start("Game1");
             FramingSave save = Find("Save Object").GetComponent<FramingSave>();
-            save.server = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port;
+            save.server = Url(silent);
             Run("wait 0.1", "key [2]", "wait 0.1");
             BlowUpStage(5);
             for (int i = 0; i < 30 && Find("Save Spinner(Clone)") == null; i++) Run("wait 0.05");

@@ -1,4 +1,3 @@
-using System.Net;
 using System.Net.Sockets;
 using TMPro;
 using UnityEngine;
@@ -42,12 +41,11 @@ public class MenuTests : Play
     [Fact]
     public void CancelWhileTheSpinnerTurnsStopsTheLogin()
     {
-        TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
-        silent.Start();
+        TcpListener silent = Silent();
         try
         {
             Start();
-            Save.server = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port;
+            Save.server = Url(silent);
             Run("wait 2.1", "click Login/Box/Username", "type pupil", "key Tab", "type fractions", "key Return", "wait 2.5");
             Assert.True(Find("Login/Blocker").GetComponent<BoxCollider>().enabled);
             Run("click Login/Cancel", "wait 0.5");

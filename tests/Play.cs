@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +32,16 @@ public abstract class Play : IDisposable
     }
 
     protected static GameObject Find(string path) => Host.Find(path);
+
+    // A server that takes requests and never answers: FramingSave waits on it
+    protected static TcpListener Silent()
+    {
+        TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        return silent;
+    }
+
+    protected static string Url(TcpListener server) => "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port;
 
     // From the intro to the main menu, logged in
     protected void LogIn()

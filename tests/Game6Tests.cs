@@ -32,6 +32,17 @@ public class Game6Tests : Play
         return int.Parse(shown.transform.GetChild(button).GetComponent<GenericMenus>().values[1]);
     }
 
+    // From the start: a right answer at the first crate, and out of the blast until it breaks
+    void BreakFirstCrate()
+    {
+        Start("Game6");
+        Run("wait 0.1");
+        Walk("RRR");
+        Answer(true);
+        Walk("LL");
+        Run("wait 2");
+    }
+
     static bool Shown(string text) => Engine.SceneObjects().Any(g => g.GetComponent<TextMeshPro>() is TextMeshPro t && t.text == text);
 
     [Fact]
@@ -109,12 +120,7 @@ public class Game6Tests : Play
     [Fact]
     public void ABrokenCrateLeavesABoostTakenByWalkingOntoIt()
     {
-        Start("Game6");
-        Run("wait 0.1");
-        Walk("RRR");
-        Answer(true);
-        Walk("LL");
-        Run("wait 2");
+        BreakFirstCrate();
         // with the seed the first crate leaves a speed boost
         GameObject boost = Find("Speed Boost(Clone)");
         Assert.True(boost.transform.position == new Vector3(-5.1f, -6.8f, 0));
@@ -131,12 +137,7 @@ public class Game6Tests : Play
     [Fact]
     public void ATwoStepCrateShowsItsNextStepAfterARightAnswerAndBreaksAfterTheLast()
     {
-        Start("Game6");
-        Run("wait 0.1");
-        Walk("RRR");
-        Answer(true);
-        Walk("LL");
-        Run("wait 2");
+        BreakFirstCrate();
         Walk("RRRUURUU");
         GameObject crate = Game.Qs.GetComponentsInChildren<Level6Question>().Single(q => q.questionType == 7).gameObject;
         Assert.True(crate.transform.position == new Vector3(-3.4f, 0, 0));

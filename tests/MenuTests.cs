@@ -87,7 +87,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void TheSlidersSetTheVolumesMuteTogglesAndCloseKeepsThemForTheNextStart()
+    public void TheSlidersSetTheVolumesMuteTogglesItsMarkAndCloseKeepsTheVolumesForTheNextMenu()
     {
         LogIn();
         Run("click Menu/Main Menu/OpenSettings", "wait 0.5",
@@ -100,9 +100,13 @@ public class MenuTests : Play
         Run("click Settings/Panel/Box/Close", "wait 0.5");
         Assert.False(Find("Settings/Panel").activeSelf);
         AudioManager.ChangeVolume(0, 1);
-        Start();
+        Run("scene App/Menu", "wait 0.5");
         Assert.Equal(0.25f, AudioManager.master);
+        Assert.False(AudioManager.muted);
+        Assert.Equal(0.25f, AudioListener.volume);
+        Run("click Menu/Main Menu/OpenSettings", "wait 0.5", "click Settings/Panel/Box/Mute");
         Assert.True(AudioManager.muted);
+        Assert.True(Find("Settings/Panel/Box/Mute/Muted").activeSelf);
     }
 
     [Fact]
@@ -150,6 +154,15 @@ public class MenuTests : Play
         Assert.True(Find("Journal/Page").activeSelf);
         Run("click Journal/Page/Entry", "type I like halves", "key LeftArrow", "key Backspace", "key Return");
         Assert.Equal("I like halvs\n", Find("Journal/Page/Entry").GetComponent<TextEntry>().text);
+    }
+
+    [Fact]
+    public void TypingFillsTheJournalEntryToItsLimit()
+    {
+        LogIn();
+        Find("NotificationCam").GetComponent<GameScript>().journalEntrys = true;
+        Run("scene App/Menu", "wait 0.5", "click Menu/Main Menu/Journal", "click Journal/Page/Entry", "type " + new string('a', 300), "type " + new string('b', 300));
+        Assert.Equal(new string('a', 300) + new string('b', 200), Find("Journal/Page/Entry").GetComponent<TextEntry>().text);
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-//Keeps the volume settings, saved in the PlayerPrefs
+//Keeps the volume settings: the three volumes saved in the PlayerPrefs, the mute until the settings start again
 public static class AudioManager
 {
     public static float master = 1;
@@ -13,7 +13,7 @@ public static class AudioManager
         master = PlayerPrefs.GetFloat("MasterVolume", 1);
         effects = PlayerPrefs.GetFloat("EffectsVolume", 1);
         background = PlayerPrefs.GetFloat("BackgroundVolume", 1);
-        muted = PlayerPrefs.GetFloat("Muted", 0) == 1;
+        muted = false;
         ApplyVolume();
     }
 
@@ -46,7 +46,6 @@ public static class AudioManager
         PlayerPrefs.SetFloat("MasterVolume", master);
         PlayerPrefs.SetFloat("EffectsVolume", effects);
         PlayerPrefs.SetFloat("BackgroundVolume", background);
-        PlayerPrefs.SetFloat("Muted", muted ? 1 : 0);
         PlayerPrefs.Save();
     }
 

@@ -28,7 +28,10 @@ public class SelectLanguage : MonoBehaviour
         }
         transform.parent.transform.GetChild(lang).GetComponent<TextMeshPro>().color = selected;
         save.languageSelected = transform.parent.transform.GetChild(lang).gameObject.name;
-        foreach (TextItem item in FindObjectsOfType<TextItem>()) item.SendMessage("Changelanguage");
+        foreach(TextItem item in FindObjectsOfType<TextItem>())
+        {
+            item.SendMessage("Changelanguage");
+        }
     }
 
     void OnMouseDown() 

@@ -253,7 +253,7 @@ public class TextEntry : MonoBehaviour
                 if (!Input.GetKey(KeyCode.Backspace) && Input.inputString.Length > 0)
                 {
                     RemoveHighlighted();
-                    text = text.Substring(0, text.Length - pos) + Input.inputString.Substring(0, Mathf.Clamp(characterLimit - (text.Length + Input.inputString.Length), 0, Input.inputString.Length)) + text.Substring(text.Length - pos);
+                    text = text.Substring(0, text.Length - pos) + Input.inputString.Substring(0, Mathf.Clamp(characterLimit - text.Length, 0, Input.inputString.Length)) + text.Substring(text.Length - pos);
                     text = text.Replace("|", string.Empty);
                     if (type == fieldType.password)
                     {

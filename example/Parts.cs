@@ -10,7 +10,8 @@ static class Parts
     {
         GameObject cam = Obj("Main Camera", null, 0, 0, -10);
         cam.tag = "MainCamera";
-        cam.Add<Camera>();
+        Camera camera = cam.Add<Camera>();
+        cam.Add<GenericTouch>(t => t.cameras = new[] { camera });
         cam.Add<LevelJumper>(j => j.levels = new[] { "Game1", "Game2", "Game3", "Game4", "Game5", "Game6" });
         return cam;
     }

@@ -151,6 +151,18 @@ public class Game4Tests : Play
     }
 
     [Fact]
+    public void EveryCanyonGetsItsFourSceneryObjectsWhenFewCellsAreFree()
+    {
+        Begin("wait 1");
+        foreach (Game4Grid cell in settings.gridPrefab.GetComponentsInChildren<Game4Grid>(true)) cell.hasObject |= cell.gridPos.y > 1;
+        Type(Answer());
+        Run("wait 4.7");
+        Assert.Equal(settings.scenery.Take(4).Select(o => o.name + "(Clone)"), settings.objects.Take(4).Select(o => o.name));
+        Assert.All(settings.objects.Take(4), o => Assert.Equal(1, o.transform.parent.GetComponent<Game4Grid>().gridPos.y));
+        Assert.True(Cells().Values.Single(c => c.sandTrap));
+    }
+
+    [Fact]
     public void TheLaterStagesAskOnlyTheirOwnQuestionsAndTakeTheirAnswers()
     {
         foreach (string stage in new[] { "2", "3" })

@@ -50,6 +50,17 @@ public class GameFlowTests : Play
     }
 
     [Fact]
+    public void AKeypadJumpToTheLastStageLeadsOnToTheWorksheetWhenItIsFinished()
+    {
+        Start("Game1");
+        Run("wait 0.1", "key [4]", "wait 0.1");
+        BlowUpStage(14);
+        Run("click Fillers/8", "wait 2.6");
+        Assert.True(Find("Worksheet").activeSelf);
+        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
     public void TheSaveSpinnerTurnsWhileTheServerHasNotAnswered()
     {
         TcpListener silent = Silent();
@@ -73,10 +84,10 @@ public class GameFlowTests : Play
     }
 
     [Fact]
-    public void HelpOpensOnPageOneTurnsItsPagesAndClosesWhileTheGamePausesWithoutItsBar()
+    public void HelpOpensOnATapOnPageOneTurnsItsPagesAndClosesWhileTheGamePausesWithoutItsBar()
     {
         Start("Game1");
-        Run("wait 0.1", "click Help");
+        Run("wait 0.1", "tap Help");
         Assert.True(Find("Help Menu/Pages/Page 1").activeSelf);
         Assert.Equal(0, Time.timeScale);
         Assert.False(Find("NotificationCam/Game Bar").activeSelf);

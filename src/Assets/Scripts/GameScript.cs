@@ -28,6 +28,18 @@ public class GameScript : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
 
+    //The level jumper's keypad keys [1] to [4] start that stage: the steps go on from it
+    void Update()
+    {
+        for (int i = 1; i <= 4; i++)
+        {
+            if (Input.GetKeyDown("[" + i + "]"))
+            {
+                step = i;
+            }
+        }
+    }
+
     public void Play()
     {
         SceneManager.LoadScene(games[game].scene);

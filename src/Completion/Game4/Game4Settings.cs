@@ -429,6 +429,7 @@ public class Game4Settings : GenericGetText
     {
         int x = Random.Range(1, 11);
         int y = Random.Range(1, 5);
+        int placed = objects.Count;
 
         for (int j = 0; j < gridGO.transform.childCount; j++)
         {            
@@ -443,6 +444,10 @@ public class Game4Settings : GenericGetText
                 objects.Add(obj);
                 
             }
+        }
+        if (objects.Count == placed) //the cell was taken: pick again
+        {
+            PlaceScenery(i);
         }
     }
     void PlaceTrap()

@@ -75,7 +75,7 @@ public class Game4TrackDrag : MonoBehaviour
                     temp.transform.localPosition += new Vector3(-0.72f, -1.17f, (-0.12f) + wireBar.transform.childCount * 0.01f);
                     settings.total += wireValue;
 
-                    if (settings.total + wireValue >= settings.totalRequired - 0.01f)
+                    if (settings.total >= settings.totalRequired - 0.01f)
                     {
                         List<float> wireValues = new List<float>();
                         wireValues.Add(wireValue);

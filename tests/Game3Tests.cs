@@ -64,6 +64,7 @@ public class Game3Tests : Play
         Assert.NotNull(Find("Map 1/Path 2/Obstacle").GetComponent<SpriteRenderer>().sprite);
         TopicInfoHolder topic = game.answeredTopics.Single();
         Assert.Equal(("fractions_of_amounts", 2, 1), (topic.topic_key, topic.num_asked, topic.num_correct));
+        Assert.InRange(topic.average_ans_time, 0, game.timer / 2);
     }
 
     [Fact]

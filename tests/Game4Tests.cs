@@ -100,6 +100,7 @@ public class Game4Tests : Play
         Run("click Junk/1/Clear");
         Type(answer);
         Assert.Equal((1, 1), (settings.numCorrect, settings.numIncorrect));
+        Assert.InRange(settings.answeredTopics[0].average_ans_time, 0, settings.timer / 2);
         Assert.True(settings.canyonTrack.activeSelf);
         Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
     }
@@ -121,6 +122,7 @@ public class Game4Tests : Play
         List<Vector2> way = Way();
         Run(Cell(way[0]));
         Assert.True(cells[way[0]].isTrack);
+        Assert.Equal(2, settings.trackOrder.Count);
         Run(Cell(way[0]));
         Assert.False(cells[way[0]].isTrack);
         Assert.Equal(0, cells[way[0]].transform.childCount);

@@ -72,6 +72,7 @@ public class Game5Tests : Play
         Assert.Equal(0, Find("Extra Items").transform.childCount);
         Run("click Shelf/cauldron");
         Assert.Equal(1, Potions.recipeStep);
+        Assert.InRange(Potions.answeredTopics[0].average_ans_time, 0, Potions.timer / 2);
         Assert.Equal(new Vector3(-12.2f, -5, 0), Find("Extra Items/Cauldron(Clone)").transform.position);
         Run("click Shelf/mushroom");
         Assert.Equal("That is not a frog.", Shown("Pop Up(Clone)"));

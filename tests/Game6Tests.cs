@@ -100,6 +100,7 @@ public class Game6Tests : Play
         Assert.Equal("fractions_mixed", Game.answeredTopics[0].topic_key);
         Assert.Equal(2, Game.answeredTopics[0].num_asked);
         Assert.Equal(1, Game.answeredTopics[0].num_correct);
+        Assert.InRange(Game.answeredTopics[0].average_ans_time, 0, Game.timer / 2);
     }
 
     [Fact]
@@ -115,6 +116,38 @@ public class Game6Tests : Play
         Assert.True(Shown("LEVEL COMPLETE!"));
         Run("wait 1.6");
         Assert.Null(Find("Main Camera")?.GetComponent<Level6GameSettings>());
+    }
+
+    // Without the NotificationCam (a game started by the level jumper) an ended game starts again from a fresh map
+    [Fact]
+    public void AnEndedGameWithoutTheNotificationCamStartsAgainFromAFreshMap()
+    {
+        Start("Game6");
+        Object.Destroy(Find("NotificationCam"));
+        Run("scene Game6", "wait 0.1", "key [1]", "wait 0.1");
+        int walls = Engine.SceneObjects().Count(g => g.name == "Wall(Clone)");
+        Walk("RRR");
+        Game.health = 1;
+        Answer(false);
+        Run("wait 3.1");
+        Assert.True(Shown("LEVEL COMPLETE!"));
+        Assert.Equal((3, true), (Game.health, Game.healthBar.activeSelf));
+        Run("wait 0.1");
+        for (int round = 0; round < 2; round++)
+        {
+            Assert.Equal(walls, Engine.SceneObjects().Count(g => g.name == "Wall(Clone)"));
+            Level6Question[] crates = Game.Qs.GetComponentsInChildren<Level6Question>();
+            Assert.Equal((18, 18, 18), (crates.Length, Game.questions.Count, Game.questionsCreated.Count));
+            Assert.Equal(Enumerable.Range(0, 18), crates.Select(c => c.questionType));
+            foreach (Level6Question crate in crates)
+            {
+                while (crate.step < Game.questionsCreated[crate.questionType].questions.Count) crate.DamageWall();
+                Run("wait 0.02");
+            }
+            Assert.Equal(2, Game.GridPosToBlockType(crates.Last().pos));
+        }
+        Assert.Equal(3, Engine.SceneObjects().Count(g => g.GetComponent<TextMeshPro>()?.text == "LEVEL COMPLETE!"));
+        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
     }
 
     [Fact]

@@ -196,7 +196,7 @@ public class G3Stage1Settings : GenericGetText
                 fraction.Add(new int[]{1,5});
                 fraction.Add(new int[]{2,5});
                 fraction.Add(new int[]{3,5});
-                fraction.Add(new int[]{3,5});
+                fraction.Add(new int[]{4,5});
                 fraction.Add(new int[]{5,5});
                 fraction.Add(new int[]{1,8});
                 fraction.Add(new int[]{2,8});
@@ -725,7 +725,7 @@ public class G3Stage1Settings : GenericGetText
         helpMenu.SetActive(false);
 
         currentPage = 1;
-		for (int i = 0; i < helpMenu.transform.childCount; i++)
+		for (int i = 0; i < helpMenu.transform.GetChild(2).childCount; i++)
         {
             if (helpMenu.transform.GetChild(2).GetChild(i).name.Contains("Page"))
             {
@@ -804,7 +804,7 @@ public class G3Stage1Settings : GenericGetText
                         answeredTopics[i].num_correct++;
                     }
 
-                    answeredTopics[i].average_ans_time = (timer / numCorrect);
+                    answeredTopics[i].average_ans_time = (timeTakenToAnswer / answeredTopics[i].num_asked);
 
                     break;
                 }

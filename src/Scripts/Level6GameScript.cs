@@ -111,6 +111,26 @@ public class Level6GameSettings : GenericGetText {
         timer = 0;
         answeredTopics.Clear();
 
+        //a game started again leaves nothing of the last one: its questions, counters, health and map
+        foreach (GameObject q in questions)
+            Destroy(q);
+        questions.Clear();
+        questionsCreated.Clear();
+        wallsDestroyed = 0;
+        speedPicked = 0;
+        radiusPicked = 0;
+        health = maxHP;
+        healthBar.SetActive(true);
+        healthBar.GetComponent<SpriteRenderer>().sprite = healthColours[2];
+        if (mapGO != null) {
+            foreach (GameObject old in mapGO) {
+                if (old != null) {
+                    old.transform.parent = null;
+                    Destroy(old);
+                }
+            }
+        }
+
         for (int i = 0; i < text.Length; i++) {
             string[] loadedData = text[i][0].Split('|');
             int qtype = 0;
@@ -629,8 +649,10 @@ public class Level6GameSettings : GenericGetText {
     {
         wallsDestroyed++;
         Destroy(GridPosToGO(pos));
-        if (wallsDestroyed == 18)
+        if (wallsDestroyed == 18) {
             EndGame();
+            return;
+        }
 
         int rng;
         if (Random.Range(0, 2) == 0)
@@ -756,7 +778,7 @@ public class Level6GameSettings : GenericGetText {
                     if (correct)
                         answeredTopics[i].num_correct++;
 
-                    answeredTopics[i].average_ans_time = timer / numCorrect;
+                    answeredTopics[i].average_ans_time = timeTakenToAnswer / answeredTopics[i].num_asked;
                     break;
                 }
             }
@@ -784,7 +806,7 @@ public class Level6GameSettings : GenericGetText {
     private void Back() {
         helpMenu.SetActive(false);
         currentPage = 1;
-        for(int i = 0; i < helpMenu.transform.childCount; i++) {
+        for(int i = 0; i < helpMenu.transform.GetChild(2).childCount; i++) {
             if (helpMenu.transform.GetChild(2).GetChild(i).name.Contains("Page"))
                 helpMenu.transform.GetChild(2).GetChild(i).gameObject.SetActive(false);
         }

@@ -103,7 +103,7 @@ public class G5Items : MonoBehaviour
 	{
 		if (settings.canDragCauldron)
 		{
-			if (cauldron && other.GetComponent<G5Items>().vial)
+			if (cauldron && other.GetComponent<G5Items>() != null && other.GetComponent<G5Items>().vial)
 			{
 				cauldronGO = other.gameObject;
 			}
@@ -114,7 +114,7 @@ public class G5Items : MonoBehaviour
 	{
 		if (settings.canDragCauldron)
 		{
-			if (cauldron && other.GetComponent<G5Items>().vial)
+			if (cauldron && other.GetComponent<G5Items>() != null && other.GetComponent<G5Items>().vial)
 			{
 				cauldronGO = null;
 			}

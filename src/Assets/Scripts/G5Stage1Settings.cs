@@ -657,7 +657,7 @@ public class G5Stage1Settings : GenericGetText
 					{
 						answeredTopics[i].num_correct++;
 					}
-					answeredTopics[i].average_ans_time = timer / numCorrect;
+					answeredTopics[i].average_ans_time = timeTakenToAnswer / answeredTopics[i].num_asked;
 					break;
 				}
 			}

@@ -656,7 +656,7 @@ public class Game4Settings : GenericGetText
                     {
                         answeredTopics[i].num_correct += 1;
                     }
-                    answeredTopics[i].average_ans_time = timer / numCorrect;
+                    answeredTopics[i].average_ans_time = timeTakenToAnswer / answeredTopics[i].num_asked;
                     break;
                 }
                 

@@ -137,6 +137,7 @@ public class Game4Grid : MonoBehaviour
             }
 
             //Select the last track in the list
+            newTrack = null;
             if (potentialTracks.Count >= 1) {
                 newTrack = potentialTracks[potentialTracks.Count - 1];
                 potentialTracks.RemoveAt(potentialTracks.Count - 1);
@@ -215,6 +216,7 @@ public class Game4Grid : MonoBehaviour
             }
 
             //Select the last track in the list
+            newTrack = null;
             if (potentialTracks.Count >= 1) {
                 newTrack = potentialTracks[potentialTracks.Count - 1];
                 potentialTracks.RemoveAt(potentialTracks.Count - 1);
@@ -293,6 +295,7 @@ public class Game4Grid : MonoBehaviour
             }
 
             //Select the last track in the list
+            newTrack = null;
             if (potentialTracks.Count >= 1) {
                 newTrack = potentialTracks[potentialTracks.Count - 1];
                 potentialTracks.RemoveAt(potentialTracks.Count - 1);
@@ -371,6 +374,7 @@ public class Game4Grid : MonoBehaviour
             }
 
             //Select the last track in the list
+            newTrack = null;
             if (potentialTracks.Count >= 1) {
                 newTrack = potentialTracks[potentialTracks.Count - 1];
                 potentialTracks.RemoveAt(potentialTracks.Count - 1);

@@ -68,8 +68,11 @@ public class Game1Tests : Play
     [Fact]
     public void Stage1LightsRightBoardsRefusesAUsedCombinationAndDealsFiveMore()
     {
-        Start("Game1");
-        Run("wait 0.1");
+        // started where the decimal separator is a comma, the sheet's lengths read the same
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("nl-NL");
+        try { Start("Game1"); Run("wait 0.1"); }
+        finally { CultureInfo.CurrentCulture = culture; }
         Assert.Equal(0, Settings.stage);
         Assert.Equal(new object[] { 0.5f, "<3" }, new object[] { Board(0).totalRequired, Board(0).wiresNeeded });
         Assert.Equal(new object[] { 0.5f, "<3" }, new object[] { Board(4).totalRequired, Board(4).wiresNeeded });
@@ -110,6 +113,7 @@ public class Game1Tests : Play
             Assert.True(Board(i).completed);
         }
         Assert.Equal(0, Settings.numCorrect);
+        Assert.InRange(Settings.answeredTopics[0].average_ans_time, 0, Settings.timer / 5);
         Run("wait 1.1");
         Assert.Equal("LEVEL COMPLETE!", Settings.popUp.GetComponent<TMPro.TextMeshPro>().text);
     }

@@ -95,10 +95,13 @@ public class Game2Tests : Play
     public void Stage2StandsTakeOnlyTheChimneysTheyAllowInBothLayouts()
     {
         Begin(2);
-        // layout 1: stands of 1/4+1/4, 1/2+1/4 and 1/3+1/3, each allowing its two chimneys
+        // layout 1: stands of 1/4+1/4, 1/2+1/4 and 1/3+1/3, each allowing its two chimneys, 2 units a whole
+        Assert.All(Find("Items").GetComponentsInChildren<Game2Chimney>(), c => Assert.Equal(2 * c.wireValue, c.transform.localScale.y, 3));
         Carry(ShelfX(0.5f), 0, true);
         Assert.Equal("This stand does not accept this chimney length", PopUp);
         Assert.Equal(0, Stand(0).transform.childCount);
+        Carry(ShelfX(0.25f), 2, true);
+        Assert.Equal(0, Stand(2).transform.childCount);
         Carry(ShelfX(1 / 3f), 2);
         Carry(ShelfX(0.25f), 2, true);
         Assert.Equal("This stand does not accept this chimney length", PopUp);
@@ -138,6 +141,7 @@ public class Game2Tests : Play
                 string box = board + "1/" + row + "/" + i;
                 Run("drag " + board + "0/" + "0123456789-=".IndexOf(Find(box).GetComponent<Game2Stage3Box>().character) + " " + box);
                 if (row == 0 && i == 0) Assert.Equal(Color.green, Find(box + "/0").GetComponent<TextMeshPro>().color);
+                if (row == 0 && i == 0) Assert.InRange(settings.answeredTopics[0].average_ans_time, 0, settings.timer / 2);
             }
         Assert.Equal(24, settings.numCorrect);
 

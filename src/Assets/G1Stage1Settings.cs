@@ -92,7 +92,7 @@ public class G1Stage1Settings : GenericGetText
             {
                 WireGameQuestion varR = new WireGameQuestion();
                 varR.questionText = text[i][1];
-                float v = float.Parse(text[i][2]);
+                float v = float.Parse(text[i][2], System.Globalization.CultureInfo.InvariantCulture);
                 varR.wireLength = v;
                 varR.mixedSameEither = text[i][3];
                 varR.numberofwires = text[i][4];
@@ -497,7 +497,7 @@ public class G1Stage1Settings : GenericGetText
                     {
                         answeredTopics[ad].num_correct = answeredTopics[ad].num_correct + 1;
                     }
-                    answeredTopics[ad].average_ans_time = timer / numCorrect;
+                    answeredTopics[ad].average_ans_time = timeTakenToAnswer / answeredTopics[ad].num_asked;
                     break;
                 }
             }

@@ -73,6 +73,7 @@ public class Game2Stage3Drag : MonoBehaviour
 
 	void OnTriggerExit(Collider other)
 	{
-		cha = null;
+		if (other.gameObject == cha)
+			cha = null;
 	}
 }

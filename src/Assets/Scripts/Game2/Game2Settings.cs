@@ -292,9 +292,9 @@ public class Game2Settings : GenericGetText
                     temp2.GetComponent<SpriteRenderer>().color = chimneyColours[temp3];
                     temp2.transform.parent = items.transform;
 
-                    float yScale = 1f / float.Parse(f[1]) * 2 * (float.Parse(f[0]) + 1);
+                    float yScale = 1f / float.Parse(f[1]) * 2 * float.Parse(f[0]);
                     temp2.transform.localScale = new Vector3(1, yScale, 1);
-                    temp2.transform.GetChild(0).localScale = new Vector3(0.5f, float.Parse(f[1]) / 4 / (float.Parse(f[0]) +1), 1);
+                    temp2.transform.GetChild(0).localScale = new Vector3(0.5f, float.Parse(f[1]) / 4 / float.Parse(f[0]), 1);
                 }
                 questionNo++;
             }
@@ -664,7 +664,7 @@ public class Game2Settings : GenericGetText
         helpMenu.SetActive(false);
         currentPage = 1;
 
-        for (int i = 0; i < helpMenu.transform.childCount; i++)
+        for (int i = 0; i < helpMenu.transform.GetChild(2).childCount; i++)
         {
             if (helpMenu.transform.GetChild(2).GetChild(i).name.Contains("Page"))
             {
@@ -739,7 +739,7 @@ public class Game2Settings : GenericGetText
                     {
                         answeredTopics[temp].num_correct++;
                     }
-                    answeredTopics[temp].average_ans_time = timer / numCorrect;
+                    answeredTopics[temp].average_ans_time = timeTakenToAnswer / answeredTopics[temp].num_asked;
                     break;
                 }
             }

@@ -180,6 +180,15 @@ public class Game2Question : MonoBehaviour
 
                         PipeCheck();
                     }
+                    else if (settings.stage == 1 && !valuesAllowed.Contains(other.GetComponent<Game2Chimney>().wireValue))
+                    {
+                        if (settings.popUp != null)
+                        {
+                            Destroy(settings.popUp);
+                        }
+                        settings.popUp = Instantiate(settings.textPopUp, new Vector3(0, 0, -4), Quaternion.identity);
+                        settings.popUp.GetComponent<TextMeshPro>().text = "This stand does not accept this chimney length";
+                    }
                     else
                     {
                         other.GetComponent<Rigidbody>().useGravity = false;

@@ -76,6 +76,7 @@ public class Game2pt2Drag : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        box = null;
+        if (other.gameObject == box)
+            box = null;
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Net.Sockets;
 using TMPro;
 using UnityEngine;
@@ -153,7 +154,7 @@ public class MenuTests : Play
         Run("scene App/Menu", "wait 0.5", "click Menu/Main Menu/Journal");
         Assert.True(Find("Journal/Page").activeSelf);
         Run("click Journal/Page/Entry", "type I like halves", "key LeftArrow", "key Backspace", "key Return");
-        Assert.Equal("I like halvs\n", Find("Journal/Page/Entry").GetComponent<TextEntry>().text);
+        Assert.Equal("I like halv\ns", Find("Journal/Page/Entry").GetComponent<TextEntry>().text);
     }
 
     [Fact]
@@ -163,6 +164,44 @@ public class MenuTests : Play
         Find("NotificationCam").GetComponent<GameScript>().journalEntrys = true;
         Run("scene App/Menu", "wait 0.5", "click Menu/Main Menu/Journal", "click Journal/Page/Entry", "type " + new string('a', 300), "type " + new string('b', 300));
         Assert.Equal(new string('a', 300) + new string('b', 200), Find("Journal/Page/Entry").GetComponent<TextEntry>().text);
+    }
+
+    [Fact]
+    public void AClickAfterTheCaretPutsItBeforeTheCharacterClicked()
+    {
+        LogIn();
+        Find("NotificationCam").GetComponent<GameScript>().journalEntrys = true;
+        Run("scene App/Menu", "wait 0.5", "click Menu/Main Menu/Journal", "click Journal/Page/Entry", "type abcdef", "key LeftArrow", "key LeftArrow", "key LeftArrow");
+        // "abc|def" is shown: a press on the left of the e, with the mouse at the screen's depth as in Unity
+        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(0.9f, 0, -10));
+        Input.PressButton(0);
+        Engine.Frame();
+        Input.ReleaseButton(0);
+        Run("wait 0.1", "type X");
+        Assert.Equal("abcdXef", Find("Journal/Page/Entry").GetComponent<TextEntry>().text);
+    }
+
+    [Fact]
+    public void ReturnInALineFieldMovesToItsLinkedFieldAndTabBackTypesAtTheEnd()
+    {
+        Start("App/Menu");
+        TextEntry[] fields = new TextEntry[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject go = new GameObject("Field " + i);
+            go.AddComponent<TextMeshPro>();
+            fields[i] = go.AddComponent<TextEntry>();
+            fields[i].type = TextEntry.fieldType.singleLine;
+            fields[i].characterLimit = 50;
+        }
+        fields[0].linkedText = fields[1];
+        fields[1].linkedText = fields[0];
+        Run("wait 0.1");
+        fields[0].Switch();
+        Run("wait 0.1", "type abc", "key LeftArrow", "key Return");
+        Assert.True(fields[1].selected);
+        Run("key Tab", "type d");
+        Assert.Equal("abcd", fields[0].text);
     }
 
     [Fact]
@@ -181,5 +220,92 @@ public class MenuTests : Play
         LogIn();
         Run("tap Menu/Main Menu/OpenSettings", "wait 0.5");
         Assert.True(Find("Settings/Panel").activeSelf);
+    }
+
+    [Fact]
+    public void ATouchThatSlidesOffAButtonBeforeItLiftsDoesNotPressIt()
+    {
+        LogIn();
+        Input.SetTouch(Camera.main.WorldToScreenPoint(Find("Menu/Main Menu/OpenSettings").transform.position), TouchPhase.Began);
+        Engine.Frame();
+        Input.SetTouch(Camera.main.WorldToScreenPoint(new Vector3(10, 5, 0)), TouchPhase.Moved);
+        Engine.Frame();
+        Input.SetTouch(Camera.main.WorldToScreenPoint(new Vector3(10, 5, 0)), TouchPhase.Ended);
+        Engine.Frame();
+        Input.ClearTouches();
+        Run("wait 0.5");
+        Assert.False(Find("Settings/Panel").activeSelf);
+    }
+
+    // A button of the shared GenericMenus that no menu scene has, nearer than the rest; it sends
+    // Pressed to a receiver that notes whether the button shows itself toggled
+    class Receiver : MonoBehaviour
+    {
+        public List<bool> toggled = new List<bool>();
+        void Pressed() => toggled.Add(GetComponent<GenericMenus>().IsToggled);
+    }
+
+    static GenericMenus Button()
+    {
+        GameObject go = new GameObject("Button");
+        go.transform.position = new Vector3(12, -3, -9);
+        go.AddComponent<SpriteRenderer>().sprite = new Sprite("Off");
+        go.AddComponent<BoxCollider>();
+        go.AddComponent<Receiver>();
+        GenericMenus button = go.AddComponent<GenericMenus>();
+        button.function = "Pressed";
+        button.scriptContainer = go;
+        return button;
+    }
+
+    [Fact]
+    public void AQuickClickOnAHoldDownButtonPressesItOnce()
+    {
+        Start("App/Menu");
+        GenericMenus button = Button();
+        button.canHoldDownButton = true;
+        button.holdDownDelay = 0.5f;
+        button.waitDelay = 0.1f;
+        Run("wait 0.1", "click Button");
+        Assert.Single(button.GetComponent<Receiver>().toggled);
+    }
+
+    [Fact]
+    public void AToggleButtonShowsTheStateSetAndEachClickTurnsIt()
+    {
+        Start("App/Menu");
+        GenericMenus button = Button();
+        button.useHoverSprite = button.useToggleSprite = true;
+        button.hover = new Sprite("Hover");
+        button.toggle = new Sprite("On");
+        button.toggleHover = new Sprite("On Hover");
+        Run("wait 0.1");
+        button.IsToggled = true;
+        Assert.True(button.IsToggled);
+        Run("click Button", "click Button");
+        Assert.Equal(new[] { false, true }, button.GetComponent<Receiver>().toggled);
+    }
+
+    [Fact]
+    public void AScrollBarShowsWhenAPartRowIsBeyondTheVisibleRows()
+    {
+        Start("App/Menu");
+        GameObject bar = new GameObject("Bar"), list = new GameObject("List"), handle = new GameObject("Handle");
+        bar.AddComponent<BoxCollider>();
+        handle.transform.SetParent(bar.transform);
+        for (int i = 0; i < 5; i++) new GameObject("Item").transform.SetParent(list.transform);
+        Slider slider = handle.AddComponent<Slider>();
+        slider.mode = Slider.Mode.ScrollBar;
+        slider.scroll = list.transform;
+        slider.width = 2;
+        slider.visibleHeight = 2;
+        Run("wait 0.1");
+        Assert.True(bar.activeSelf);
+    }
+
+    [Fact]
+    public void ASheetEndingInABlankLineGivesOnlyItsRows()
+    {
+        Assert.Equal(new[] { new[] { "1", "one" } }, SheetReader.ReadSheet("Sheet", 0, 2, 1));
     }
 }

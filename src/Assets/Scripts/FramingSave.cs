@@ -43,7 +43,7 @@ public class FramingSave : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("username", user);
         form.AddField("password", password);
-        UnityWebRequest request = UnityWebRequest.Post(server + "/login", form);
+        using UnityWebRequest request = UnityWebRequest.Post(server + "/login", form);
         login = request;
         yield return request.SendWebRequest();
 
@@ -96,7 +96,7 @@ public class FramingSave : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("participant_id", participantID ?? string.Empty);
         form.AddField("topics", JsonUtility.ToJson(new Results { topics = topics }));
-        UnityWebRequest request = UnityWebRequest.Post(server + "/save", form);
+        using UnityWebRequest request = UnityWebRequest.Post(server + "/save", form);
         yield return request.SendWebRequest();
 
         if (request.result != UnityWebRequest.Result.Success)

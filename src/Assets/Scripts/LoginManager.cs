@@ -251,6 +251,7 @@ public class LoginManager : MonoBehaviour
             else if(currentInput == 2)
             {
                 inputFields[0].text = inputFields[0].text.Replace("|", "");
+                inputFields[1].text = inputFields[1].text.Replace("|", "");
                 inputFields[1].text = inputFields[1].text.Substring(0, inputFields[1].text.Length - pos) + "|" + inputFields[1].text.Substring(inputFields[1].text.Length - pos);
                 yield return new WaitForSeconds(0.50f);
                 inputFields[1].text = inputFields[1].text.Replace("|", "");

@@ -111,7 +111,7 @@ public class MainMenuManager : MonoBehaviour
 
             float remaining = time;
 
-            float bounceTime = Random.Range(0, 1);
+            float bounceTime = Random.Range(0f, 1f);
             bool up = true;
 
             while(remaining > 0)
@@ -149,7 +149,7 @@ public class MainMenuManager : MonoBehaviour
     {
         Transform searchLight = searchLights[i];
         float place = Random.Range(0, searchSpeed);
-        bool direction = Random.Range(0, 2) > 1;
+        bool direction = Random.Range(0, 2) > 0;
 
         while(true)
         {

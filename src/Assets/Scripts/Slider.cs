@@ -43,7 +43,7 @@ public class Slider : MonoBehaviour {
 		limit1 = new Vector2 (startLimit1.x + transform.parent.position.x, startLimit1.y + transform.parent.position.y);
 		limit2 = new Vector2(startLimit2.x + transform.parent.position.x, startLimit2.y + transform.parent.position.y);
 		if(mode == Mode.ScrollBar) {
-			if(scroll.childCount/width <= visibleHeight){
+			if((float)scroll.childCount/width <= visibleHeight){
 				transform.parent.gameObject.SetActive(false);
 			}
 			max = (Mathf.CeilToInt ((float)scroll.childCount / width) - visibleHeight) * height;

@@ -29,7 +29,7 @@ public class GenericMenus : MonoBehaviour {
     public bool IsToggled { get { return GetComponent<SpriteRenderer>().sprite == toggle || GetComponent<SpriteRenderer>().sprite == toggleHover; } 
         set {
             currentToggle = value;
-            if (!currentToggle) GetComponent<SpriteRenderer>().sprite = toggle;
+            if (currentToggle) GetComponent<SpriteRenderer>().sprite = toggle;
             else GetComponent<SpriteRenderer>().sprite = basicSprite;
         } }
 
@@ -93,9 +93,10 @@ public class GenericMenus : MonoBehaviour {
 
     public void DisableButton() {
         canPress = false;
+        bool greyed = GetComponent<_2dxFX_GrayScale>() != null;
         if (GetComponent<_2dxFX_GrayScale>() == null) this.gameObject.AddComponent<_2dxFX_GrayScale>();
         if (GetComponentInChildren<TMPro.TextMeshPro>() != null) {
-            originalTextColour = GetComponentInChildren<TMPro.TextMeshPro>().color;
+            if (!greyed) originalTextColour = GetComponentInChildren<TMPro.TextMeshPro>().color;
             if(disabledMat!=null) GetComponentInChildren<TMPro.TextMeshPro>().fontMaterial = disabledMat;
             else GetComponentInChildren<TMPro.TextMeshPro>().color = Color.grey;
         }
@@ -177,7 +178,7 @@ public class GenericMenus : MonoBehaviour {
         if (!canPress) return;
         if (canHoldDownButton) {
             mouseisDown = true;
-            clickTime = holdDownDelay;
+            clickTime = 0;
             StartCoroutine("startMethod");
 
         }
@@ -220,11 +221,11 @@ public class GenericMenus : MonoBehaviour {
 
                 currentToggle = !currentToggle;
 
-                if (currentToggle) GetComponent<SpriteRenderer>().sprite = hover;
-                else GetComponent<SpriteRenderer>().sprite = toggleHover;
+                if (currentToggle) GetComponent<SpriteRenderer>().sprite = toggleHover;
+                else GetComponent<SpriteRenderer>().sprite = hover;
             }
             if(this.useHoverSprite) {
-                GetComponent<SpriteRenderer>().sprite = basicSprite;
+                if (!useToggleSprite) GetComponent<SpriteRenderer>().sprite = basicSprite;
 
                 if (changeText) transform.GetChild(0).GetComponent<TMPro.TextMeshPro>().color = baseTextColour;
             } else if (GetComponent<Renderer>()) GetComponent<Renderer>().material.color = Color.white;

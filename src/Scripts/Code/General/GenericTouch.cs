@@ -70,6 +70,7 @@ public class GenericTouch : MonoBehaviour
                                     collide.gameObject.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
                                     //Just do a mouse exit for now
                                     collide.gameObject.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
+                                    collide = null;
 
                                 }
                             }
@@ -89,6 +90,7 @@ public class GenericTouch : MonoBehaviour
                     {
 
                         collide.gameObject.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
+                        collide = null;
                     }
                 }
                 collide = null;
@@ -108,12 +110,14 @@ public class GenericTouch : MonoBehaviour
 
             while (Input.touchCount > 0)
             {
-                for (int i = 0; i < cameras.Length; i++)
+                bool over = false;
+                for (int i = 0; i < cameras.Length && !over; i++)
                 {
                     Ray ray = cameras[i].ScreenPointToRay(Input.GetTouch(0).position);
                     RaycastHit hit;
                     if (Physics.Raycast(ray, out hit, 500))
                     {
+                        over = true;
                         hit.collider.gameObject.SendMessage("OnMouseOver", SendMessageOptions.DontRequireReceiver);
                         if (hoveredItem != hit.collider)
                         {
@@ -126,7 +130,17 @@ public class GenericTouch : MonoBehaviour
                         }
                     }
                 }
+                if (!over && hoveredItem != null)
+                {
+                    hoveredItem.gameObject.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
+                    hoveredItem = null;
+                }
                 yield return new WaitForEndOfFrame();
+            }
+            if (hoveredItem != null)
+            {
+                hoveredItem.gameObject.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
+                hoveredItem = null;
             }
             yield return new WaitForEndOfFrame();
         }

@@ -44,6 +44,7 @@ public class SheetReader : MonoBehaviour
 			if (words.Length < column + noColumns)
 			{
 				Debug.LogError ("Fewer columns than you want to read! Row: " + i);
+				System.Array.Resize (ref returnLines, i - row);
 				return returnLines;
 			}
 

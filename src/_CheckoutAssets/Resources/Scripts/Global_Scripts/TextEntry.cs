@@ -37,13 +37,14 @@ public class TextEntry : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             int charPos = TMP_TextUtilities.FindNearestCharacter(mesh, Input.mousePosition, Camera.main, true);
-            TMP_CharacterInfo character = mesh.textInfo.characterInfo[charPos];
+            TMP_CharacterInfo character = mesh.textInfo.characterInfo[Mathf.Max(charPos, 0)];
             Vector3 closestPoint = character.bottomLeft + (character.topRight - character.bottomLeft) / 2;
             closestPoint.z = Camera.main.transform.position.z;
             if (closestPoint.x < Camera.main.ScreenToWorldPoint(Input.mousePosition).x)
             {
                 charPos += 1;
             }
+            if (mesh.text.Contains("|") && charPos > text.Length - pos) charPos -= 1;
             charPos = Mathf.Clamp(charPos, 0, text.Length);
             if (Vector3.Distance(closestPoint, Camera.main.ScreenToWorldPoint(Input.mousePosition)) < 1.5)
             {
@@ -86,13 +87,14 @@ public class TextEntry : MonoBehaviour
         else if (Input.GetMouseButton(0) && Time.timeSinceLevelLoad - timeOfClick > 0.1f)
         {
             int charPos = TMP_TextUtilities.FindNearestCharacter(mesh, Input.mousePosition, Camera.main, true);
-            TMP_CharacterInfo character = mesh.textInfo.characterInfo[charPos];
+            TMP_CharacterInfo character = mesh.textInfo.characterInfo[Mathf.Max(charPos, 0)];
             Vector3 closestPoint = character.bottomLeft + (character.topRight - character.bottomLeft) / 2;
             closestPoint.z = Camera.main.transform.position.z;
             if (closestPoint.x < Camera.main.ScreenToWorldPoint(Input.mousePosition).x)
             {
                 charPos += 1;
             }
+            if (mesh.text.Contains("|") && charPos > text.Length - pos) charPos -= 1;
             charPos = Mathf.Clamp(charPos, 0, text.Length);
             if ((pos != (text.Length - charPos)) && Vector3.Distance(closestPoint, Camera.main.ScreenToWorldPoint(Input.mousePosition)) < 1.5)
             {
@@ -163,16 +165,17 @@ public class TextEntry : MonoBehaviour
             }
             else if (Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown(KeyCode.Return))
             {
-                pos = 0;
                 if (type == fieldType.password || type == fieldType.singleLine)
                 {
+                    pos = 0;
+                    highPos = 0;
                     selected = false;
-                    mesh.text.Replace("|", string.Empty);
+                    mesh.text = mesh.text.Replace("|", string.Empty);
                     if (scriptContainer != null)
                     {
                         scriptContainer.SendMessage(function, text, SendMessageOptions.DontRequireReceiver);
                     }
-                    else
+                    else if (linkedText != null)
                     {
                         linkedText.Switch();
                     }

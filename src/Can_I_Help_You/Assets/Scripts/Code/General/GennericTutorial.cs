@@ -130,7 +130,7 @@ public class GennericTutorial : MonoBehaviour
         {
             //Update once we swich
             //If this is false then we want to go only the next one through    
-            if ((which > currentStage && currentStage + 1 < stages.Length && stages[currentStage + 1].skippable) || (which == currentStage + 1 || currentStage == 0))
+            if ((which > currentStage && currentStage + 1 < stages.Length && stages[currentStage + 1].skippable) || (which == currentStage + 1 || which == 0))
             {
                 currentStage = which;
                 for (int i = 0; i < stages.Length; i++)

@@ -140,8 +140,11 @@ public class Game2Tests : Play
             {
                 string box = board + "1/" + row + "/" + i;
                 Run("drag " + board + "0/" + "0123456789-=".IndexOf(Find(box).GetComponent<Game2Stage3Box>().character) + " " + box);
-                if (row == 0 && i == 0) Assert.Equal(Color.green, Find(box + "/0").GetComponent<TextMeshPro>().color);
-                if (row == 0 && i == 0) Assert.InRange(settings.answeredTopics[0].average_ans_time, 0, settings.timer / 2);
+                if (row == 0 && i == 0)
+                {
+                    Assert.Equal(Color.green, Find(box + "/0").GetComponent<TextMeshPro>().color);
+                    Assert.InRange(settings.answeredTopics[0].average_ans_time, 0, settings.timer / 2);
+                }
             }
         Assert.Equal(24, settings.numCorrect);
 

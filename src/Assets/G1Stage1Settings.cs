@@ -90,14 +90,13 @@ public class G1Stage1Settings : GenericGetText
         {
             if(text[i][0] == (stage + 1).ToString())
             {
-                WireGameQuestion varR = new WireGameQuestion();
-                varR.questionText = text[i][1];
-                float v = float.Parse(text[i][2], System.Globalization.CultureInfo.InvariantCulture);
-                varR.wireLength = v;
-                varR.mixedSameEither = text[i][3];
-                varR.numberofwires = text[i][4];
-                varR.fractionsAvailable = text[i][5].Split('|');
-                quests.Add(varR);
+                WireGameQuestion question = new WireGameQuestion();
+                question.questionText = text[i][1];
+                question.wireLength = float.Parse(text[i][2], System.Globalization.CultureInfo.InvariantCulture);
+                question.mixedSameEither = text[i][3];
+                question.numberofwires = text[i][4];
+                question.fractionsAvailable = text[i][5].Split('|');
+                quests.Add(question);
             }
         }
         s4 = 0;

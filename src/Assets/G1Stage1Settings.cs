@@ -176,16 +176,16 @@ public class G1Stage1Settings : GenericGetText
                 fuseFire.transform.parent = fuses.transform;
                 fuseFire.GetComponent<G1Fuse>().question = questions[i].GetComponent<G1Questions>();
                 fuseFire.GetComponent<G1Fuse>().qNum = i;
-                float quest = 1 - questions[i].GetComponent<G1Questions>().totalRequired;
+                float remainder = 1 - questions[i].GetComponent<G1Questions>().totalRequired;
                 
                 //If we find the number, then spawn the correct gray out
                 for (int h = 0; h < grayValues.Length; h++)
                 {
-                    if (grayValues[h] + quest >= .99f && grayValues[h] + quest < 1.01f)
+                    if (grayValues[h] + remainder >= .99f && grayValues[h] + remainder < 1.01f)
                     {
-                        GameObject fillers2 = Instantiate(grayOuts[h], new Vector3(+6 - .25f, 5.61f - (i * 2.4f), -1f), Quaternion.identity);
-                        fillers2.transform.Rotate(0, 0, 180);
-                        fillers2.transform.parent = fillers.transform;
+                        GameObject grayOut = Instantiate(grayOuts[h], new Vector3(+6 - .25f, 5.61f - (i * 2.4f), -1f), Quaternion.identity);
+                        grayOut.transform.Rotate(0, 0, 180);
+                        grayOut.transform.parent = fillers.transform;
                         break;
                     }
                 }
@@ -214,16 +214,16 @@ public class G1Stage1Settings : GenericGetText
 
             for (int i = 0; i < 5; i++)
             {                
-                float quest = 1 - questions[i].GetComponent<G1Questions>().totalRequired;
+                float remainder = 1 - questions[i].GetComponent<G1Questions>().totalRequired;
 
                 //If we find the number, then spawn the correct gray out
                 for (int h = 0; h < grayValues.Length; h++)
                 {
-                    if (grayValues[h] + quest >= .99f && grayValues[h] + quest < 1.001f)
+                    if (grayValues[h] + remainder >= .99f && grayValues[h] + remainder < 1.001f)
                     {
-                        GameObject fillers2 = Instantiate(grayOuts[h], new Vector3(+6 - .25f, 5.61f - (i * 2.4f), -1f), Quaternion.identity);
-                        fillers2.transform.Rotate(0, 0, 180);
-                        fillers2.transform.parent = fillers.transform;
+                        GameObject grayOut = Instantiate(grayOuts[h], new Vector3(+6 - .25f, 5.61f - (i * 2.4f), -1f), Quaternion.identity);
+                        grayOut.transform.Rotate(0, 0, 180);
+                        grayOut.transform.parent = fillers.transform;
                         break;
                     }
                 }

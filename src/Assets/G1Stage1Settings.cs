@@ -39,7 +39,7 @@ public class G1Stage1Settings : GenericGetText
     public bool[] spawnedHere;    
     public int correctAmount = 0; 
     public int wiresAnswered = 0;   
-    private int s4 = 0; //used for stage 4
+    private int stage4Question = 0; //used for stage 4
     public GameObject selectedWire;
     float yPos;
     public GameObject fillers;
@@ -99,7 +99,7 @@ public class G1Stage1Settings : GenericGetText
                 quests.Add(question);
             }
         }
-        s4 = 0;
+        stage4Question = 0;
         currentPage = 1;
         //The generate questions function is used in all of the stages and has similar properties whenever it's called. 
         GenerateQuestions();
@@ -148,8 +148,8 @@ public class G1Stage1Settings : GenericGetText
             int chosenQuestion = UnityEngine.Random.Range(0, quests.Count);
             if(stage == 3)
             {
-                chosenQuestion = s4;
-                s4 = s4 + 1;
+                chosenQuestion = stage4Question;
+                stage4Question = stage4Question + 1;
             }
             question.GetComponent<G1Questions>().totalRequired = quests[chosenQuestion].wireLength;
             question.transform.localScale = new Vector3(quests[chosenQuestion].wireLength, 1f, 1f);
@@ -197,11 +197,11 @@ public class G1Stage1Settings : GenericGetText
         {
             yPos = -1.5f;
             int[] wireVals = { 2, 3, 4, 5, 6, 7, 8, 9, 10, 12 };
-            for (int i = 0; i < quests[s4 - 1].fractionsAvailable.Length; i++)
+            for (int i = 0; i < quests[stage4Question - 1].fractionsAvailable.Length; i++)
             {
                 for (int j = 0; j < wireVals.Length; j++)
                 {
-                    if(wireVals[j].ToString() == quests[s4 - 1].fractionsAvailable[i])
+                    if(wireVals[j].ToString() == quests[stage4Question - 1].fractionsAvailable[i])
                     {
                         GameObject wireS = Instantiate(wires[j], new Vector3(6.5f, yPos - (i * 1.5f), -1f), Quaternion.identity);
                         wireS.transform.parent = dragables.transform;

@@ -313,16 +313,16 @@ public class G1Stage1Settings : GenericGetText
             {
                 if (selectedWire.GetComponent<G1WireDrag>().connect != null)
                 {
-                    bool a = false;
+                    bool alreadyOut = false;
                     for(int i = 0; i < dragables.transform.childCount; i++)
                     {
                         if (dragables.transform.GetChild(i).gameObject.name.Contains(selectedWire.GetComponent<G1WireDrag>().connect.name))
                         {
-                            a = true;
+                            alreadyOut = true;
                             break;
                         }
                     }
-                    if (!a)
+                    if (!alreadyOut)
                     {
                         GameObject wireS = Instantiate(selectedWire.GetComponent<G1WireDrag>().connect, new Vector3(6.5f, yPos - 1.5f, -1f), Quaternion.identity);
                         wireS.transform.parent = dragables.transform;
@@ -337,16 +337,16 @@ public class G1Stage1Settings : GenericGetText
             {
                 if (selectedWire.GetComponent<G1WireDrag>().cut != null)
                 {
-                    bool a = false;
+                    bool alreadyOut = false;
                     for (int i = 0; i < dragables.transform.childCount; i++)
                     {
                         if (dragables.transform.GetChild(i).gameObject.name.Contains(selectedWire.GetComponent<G1WireDrag>().cut.name))                            
                         {
-                            a = true;
+                            alreadyOut = true;
                             break;
                         }
                     }
-                    if(!a)
+                    if(!alreadyOut)
                     {
                         GameObject wireS = Instantiate(selectedWire.GetComponent<G1WireDrag>().cut, new Vector3(6.5f, yPos - 1.5f, -1f), Quaternion.identity);
                         wireS.transform.parent = dragables.transform;

@@ -326,7 +326,7 @@ public class G1Stage1Settings : GenericGetText
                     {
                         GameObject wireS = Instantiate(selectedWire.GetComponent<G1WireDrag>().connect, new Vector3(6.5f, yPos - 1.5f, -1f), Quaternion.identity);
                         wireS.transform.parent = dragables.transform;
-                        wireS.transform.position = spawnPositions.transform.GetChild(cutconnectwire(selectedWire.GetComponent<G1WireDrag>().connect)).transform.position;
+                        wireS.transform.position = spawnPositions.transform.GetChild(WireIndex(selectedWire.GetComponent<G1WireDrag>().connect)).transform.position;
                         selectedWire.GetComponent<G1WireDrag>().connect = null;
                         yPos = yPos - 1.5f;
                         tutorials.transform.GetChild(stage).GetComponent<GennericTutorial>().ChangeStage(1);
@@ -350,7 +350,7 @@ public class G1Stage1Settings : GenericGetText
                     {
                         GameObject wireS = Instantiate(selectedWire.GetComponent<G1WireDrag>().cut, new Vector3(6.5f, yPos - 1.5f, -1f), Quaternion.identity);
                         wireS.transform.parent = dragables.transform;
-                        wireS.transform.position = spawnPositions.transform.GetChild(cutconnectwire(selectedWire.GetComponent<G1WireDrag>().cut)).transform.position;
+                        wireS.transform.position = spawnPositions.transform.GetChild(WireIndex(selectedWire.GetComponent<G1WireDrag>().cut)).transform.position;
                         selectedWire.GetComponent<G1WireDrag>().cut = null;
                         yPos = yPos - 1.5f;
                         tutorials.transform.GetChild(stage).GetComponent<GennericTutorial>().ChangeStage(1);
@@ -361,7 +361,7 @@ public class G1Stage1Settings : GenericGetText
         }
     }
 
-    int cutconnectwire(GameObject wire)
+    int WireIndex(GameObject wire)
     {
         int i = 0;
         if (wire.name.Contains("Half")) { i = 0; };

@@ -379,14 +379,14 @@ public class G1Stage1Settings : GenericGetText
 
     public void EndGame()
     {
-        GameObject save = GameObject.Find("NotificationCam");
-        if (save != null)
+        GameObject notification = GameObject.Find("NotificationCam");
+        if (notification != null)
         {
-            GameObject situ = GameObject.Find("Save Object");
-            if (situ != null)
+            GameObject save = GameObject.Find("Save Object");
+            if (save != null)
             {
-                situ.GetComponent<FramingSave>().topics = answeredTopics;
-                situ.GetComponent<FramingSave>().DoSave();
+                save.GetComponent<FramingSave>().topics = answeredTopics;
+                save.GetComponent<FramingSave>().DoSave();
             }
         }
         if (popUp != null)

@@ -486,21 +486,21 @@ public class G1Stage1Settings : GenericGetText
     {
         if(answeredTopics.Count > 0)
         {
-            int ad;
-            for (ad = 0; ad < answeredTopics.Count; ad++)
+            int i;
+            for (i = 0; i < answeredTopics.Count; i++)
             {
-                if (answeredTopics[ad].topic_key == id)
+                if (answeredTopics[i].topic_key == id)
                 {
-                    answeredTopics[ad].num_asked = answeredTopics[ad].num_asked + 1;
+                    answeredTopics[i].num_asked = answeredTopics[i].num_asked + 1;
                     if (correct)
                     {
-                        answeredTopics[ad].num_correct = answeredTopics[ad].num_correct + 1;
+                        answeredTopics[i].num_correct = answeredTopics[i].num_correct + 1;
                     }
-                    answeredTopics[ad].average_ans_time = timeTakenToAnswer / answeredTopics[ad].num_asked;
+                    answeredTopics[i].average_ans_time = timeTakenToAnswer / answeredTopics[i].num_asked;
                     break;
                 }
             }
-            if (ad == answeredTopics.Count && answeredTopics[ad - 1].topic_key != id)
+            if (i == answeredTopics.Count && answeredTopics[i - 1].topic_key != id)
             {
                 answeredTopics.Add(new TopicInfoHolder());
                 answeredTopics[answeredTopics.Count - 1].topic_key = id;

@@ -121,9 +121,8 @@ public class G1Questions : MonoBehaviour
         {
             wireCombination += answer[i].ToString();
         }
-        string bulb = "bulb" + q.ToString();
-        GameObject bulbBroken = GameObject.Find(bulb);
-        GameObject glow = Instantiate(light, bulbBroken.transform.position + new Vector3(3.8f, -2.5f, 0.1f), Quaternion.identity);
+        GameObject bulb = GameObject.Find("bulb" + q.ToString());
+        GameObject glow = Instantiate(light, bulb.transform.position + new Vector3(3.8f, -2.5f, 0.1f), Quaternion.identity);
         glow.transform.parent = settings.fillers.transform;
 
         settings.dontDuplicate.Add(wireCombination);
@@ -170,10 +169,9 @@ public class G1Questions : MonoBehaviour
         {
             transform.GetChild(i).GetComponent<BoxCollider>().enabled = false;
         }
-        string bulb = "bulb" + q.ToString();
-        GameObject bulbBroken = GameObject.Find(bulb);
-        bulbBroken.GetComponent<SpriteRenderer>().sprite = broken;
-        GameObject bomb = Instantiate(explode, bulbBroken.transform.position + new Vector3(2f, -0.4f, 0.1f), Quaternion.identity);
+        GameObject bulb = GameObject.Find("bulb" + q.ToString());
+        bulb.GetComponent<SpriteRenderer>().sprite = broken;
+        GameObject bomb = Instantiate(explode, bulb.transform.position + new Vector3(2f, -0.4f, 0.1f), Quaternion.identity);
         Destroy(bomb, 0.5f);
         StartCoroutine(bulbExplode());
         settings.numIncorrect += 1;

@@ -56,9 +56,9 @@ public class G1WireDrag : MonoBehaviour
                 else
                 {
                     //Laid after the wires already on the board
-                    GameObject temp = Instantiate(gameObject, question.transform.position + new Vector3(board.total * 4f, 0, -0.1f), Quaternion.identity);
-                    temp.GetComponent<G1WireDrag>().isFake = true;
-                    temp.transform.parent = question.transform;
+                    GameObject copy = Instantiate(gameObject, question.transform.position + new Vector3(board.total * 4f, 0, -0.1f), Quaternion.identity);
+                    copy.GetComponent<G1WireDrag>().isFake = true;
+                    copy.transform.parent = question.transform;
                     board.total += wireValue;
                 }
             }

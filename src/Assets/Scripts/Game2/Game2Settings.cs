@@ -198,7 +198,7 @@ public class Game2Settings : GenericGetText
 
             for (int i = 0; i < 5; i++)
             {
-                GameObject wire = (GameObject)Instantiate(wireQuestions, new Vector3(-14 + (i * 3.5f), -6, -0.5f), Quaternion.identity);
+                GameObject wire = Instantiate(wireQuestions, new Vector3(-14 + (i * 3.5f), -6, -0.5f), Quaternion.identity);
                 wire.GetComponent<Game2Question>().stageNum[stage] = true;
                 wire.GetComponent<Game2Question>().totalRequired = quests[questionNo].wireLengths[i];
                 wire.GetComponent<Game2Question>().wiresNeeded = quests[questionNo].wiresNeeded;
@@ -222,13 +222,13 @@ public class Game2Settings : GenericGetText
 
             for (int i = 0; i < startingFrac; i++)
             {
-                GameObject wire = (GameObject)Instantiate(pipe, new Vector3(2.8f + (i * 2), -8, -1), Quaternion.identity);
+                GameObject wire = Instantiate(pipe, new Vector3(2.8f + (i * 2), -8, -1), Quaternion.identity);
                 wire.transform.GetChild(0).GetComponent<TextMeshPro>().text = (i + 1).ToString();
                 wire.transform.GetChild(0).GetChild(1).GetComponent<TextMeshPro>().text = startingFrac.ToString();
-                wire.GetComponent<Game2Chimney>().wireValue = (float)(i + 1) / (float)startingFrac;
+                wire.GetComponent<Game2Chimney>().wireValue = (float)(i + 1) / startingFrac;
                 wire.GetComponent<SpriteRenderer>().color = chimneyColours[startingFrac]; 
                 wire.transform.parent = items.transform;
-                float yScale = 1f / (float)startingFrac * 2 * (i + 1);
+                float yScale = 1f / startingFrac * 2 * (i + 1);
                 wire.transform.localScale = new Vector3(1, yScale, 1);
                 wire.transform.GetChild(0).localScale = new Vector3(0.5f, ((float)startingFrac / 4 / (i + 1)), 1);
 
@@ -246,7 +246,7 @@ public class Game2Settings : GenericGetText
             {
                 for (int i = 0; i < 3; i++)
                 {
-                    GameObject wire = (GameObject)Instantiate(wireQuestions, new Vector3(-14 + (i * 3.5f), -6, -0.5f), Quaternion.identity);
+                    GameObject wire = Instantiate(wireQuestions, new Vector3(-14 + (i * 3.5f), -6, -0.5f), Quaternion.identity);
                     wire.GetComponent<Game2Question>().stageNum[stage] = true;
                     questions[i] = wire;
 
@@ -266,7 +266,7 @@ public class Game2Settings : GenericGetText
                         float chimneyVal = float.Parse(wire1[0]) / float.Parse(wire1[1]);
                         wire.GetComponent<Game2Question>().valuesAllowed.Add(chimneyVal);
 
-                        GameObject whiteCircle = (GameObject)Instantiate(whitecircle, wire.transform.position + new Vector3(-0.5f + j, -1f, 0), Quaternion.identity);
+                        GameObject whiteCircle = Instantiate(whitecircle, wire.transform.position + new Vector3(-0.5f + j, -1f, 0), Quaternion.identity);
                         whiteCircle.transform.parent = items.transform;
                         int temp = 0;
                         int.TryParse(wire1[1], out temp);
@@ -276,14 +276,14 @@ public class Game2Settings : GenericGetText
 
                     Destroy(wire.transform.GetChild(0).gameObject);
                     
-                    GameObject temp1 = (GameObject)Instantiate(qText, wire.transform.position + new Vector3(0, -2, 0), Quaternion.identity); 
+                    GameObject temp1 = Instantiate(qText, wire.transform.position + new Vector3(0, -2, 0), Quaternion.identity); 
                     temp1.transform.GetComponent<TextMeshPro>().text = q2[questionNo].chimneyLengths[i];
                     
                     temp1.transform.parent = items.transform;
                     string[] f = q2[questionNo].fractions[i].Split('/');
                     float tempChim = float.Parse(f[0]) / float.Parse(f[1]);
                     
-                    GameObject temp2 = (GameObject)Instantiate(pipe, new Vector3(2.8f + (i * 2), -8, -1), Quaternion.identity);
+                    GameObject temp2 = Instantiate(pipe, new Vector3(2.8f + (i * 2), -8, -1), Quaternion.identity);
                     temp2.transform.GetChild(0).GetComponent<TextMeshPro>().text = f[0];
                     temp2.transform.GetChild(0).GetChild(1).GetComponent<TextMeshPro>().text = f[1];
                     temp2.GetComponent<Game2Chimney>().wireValue = tempChim;
@@ -307,7 +307,7 @@ public class Game2Settings : GenericGetText
 
                 for (int i = 0; i < 5; i++)
                 {
-                    GameObject wire = (GameObject)Instantiate(wireQuestions, new Vector3(-14 + (i * 3.5f), -6, -0.5f), Quaternion.identity);
+                    GameObject wire = Instantiate(wireQuestions, new Vector3(-14 + (i * 3.5f), -6, -0.5f), Quaternion.identity);
                     wire.GetComponent<Game2Question>().stageNum[stage] = true;
                     questions[i] = wire;
                     float required = 0;
@@ -330,7 +330,7 @@ public class Game2Settings : GenericGetText
 
                     Destroy(wire.transform.GetChild(0).gameObject);
 
-                    GameObject temp1 = (GameObject)Instantiate(qText, wire.transform.position + new Vector3(0, -2, 0), Quaternion.identity);
+                    GameObject temp1 = Instantiate(qText, wire.transform.position + new Vector3(0, -2, 0), Quaternion.identity);
                     temp1.transform.GetComponent<TextMeshPro>().text = q2[questionNo].questionText[i + 1];
                     temp1.transform.parent = items.transform;
 
@@ -353,7 +353,7 @@ public class Game2Settings : GenericGetText
                     int xpos = posChoose[ranPos];
                     posChoose.RemoveAt(ranPos);
 
-                    GameObject temp2 = (GameObject)Instantiate(pipe, new Vector3(2.8f + (xpos * 2), -8, -1), Quaternion.identity);
+                    GameObject temp2 = Instantiate(pipe, new Vector3(2.8f + (xpos * 2), -8, -1), Quaternion.identity);
 
                     if (str.Length > 1)
                     {
@@ -402,7 +402,7 @@ public class Game2Settings : GenericGetText
         {
             if (questionNo < 9) // 1/6 x  1/3  =  1/18 layout
             {
-                stage3 = (GameObject)Instantiate(s3p1, new Vector3(-1.75f, 0, 0), Quaternion.identity);
+                stage3 = Instantiate(s3p1, new Vector3(-1.75f, 0, 0), Quaternion.identity);
 
                 for (int i = 0; i < 3; i++)
                 {
@@ -486,7 +486,7 @@ public class Game2Settings : GenericGetText
             }
             else // 1/6 + 1/3  =  3/18 layout
             {
-                stage3 = (GameObject)Instantiate(s3p2, new Vector3(-1.75f, 0, 0), Quaternion.identity);
+                stage3 = Instantiate(s3p2, new Vector3(-1.75f, 0, 0), Quaternion.identity);
 
                 List<int> posChoose = new List<int>
                 {
@@ -507,7 +507,7 @@ public class Game2Settings : GenericGetText
 
                 for (int i = 0; i < 4; i++)
                 {
-                    questions[i] = (GameObject)Instantiate(wireQuestions, new Vector3(-14 + (i * 3.5f), -6, -0.5f), Quaternion.identity);
+                    questions[i] = Instantiate(wireQuestions, new Vector3(-14 + (i * 3.5f), -6, -0.5f), Quaternion.identity);
                     Destroy(questions[i].transform.GetChild(0).gameObject);
 
                     int ranPos = Random.Range(0, posChoose.Count);

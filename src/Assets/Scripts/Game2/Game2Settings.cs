@@ -119,9 +119,7 @@ public class Game2Settings : GenericGetText
                             else
                             {
                                 string[] wirelength = cs.questionText[j + 1].Split('/');
-                                float tempVal = float.Parse(wirelength[0]) / float.Parse(wirelength[1]);
-
-                                cs.wireLengths.Add(tempVal);
+                                cs.wireLengths.Add(float.Parse(wirelength[0]) / float.Parse(wirelength[1]));
                             }
 
                         }
@@ -252,14 +250,12 @@ public class Game2Settings : GenericGetText
 
                     float required = 0;
 
-                    string s = q2[questionNo].chimneyLengths[i];
-                    string[] plus = s.Split('+');
+                    string[] plus = q2[questionNo].chimneyLengths[i].Split('+');
 
                     for (int j = 0; j < 2; j++)
                     {
                         string[] w = plus[j].Split('/');
-                        float tempVal = float.Parse(w[0]) / float.Parse(w[1]);
-                        required = required + tempVal;
+                        required = required + float.Parse(w[0]) / float.Parse(w[1]);
 
                         string[] chimney = q2[questionNo].chimneysAllowed[i].Split('|');
                         string[] wire1 = chimney[j].Split('/');
@@ -312,17 +308,14 @@ public class Game2Settings : GenericGetText
                     questions[i] = wire;
                     float required = 0;
 
-                    string s = q2[questionNo].questionText[i + 1];
-                    string[] plus = s.Split('+');
+                    string[] plus = q2[questionNo].questionText[i + 1].Split('+');
                     
                     for(int j = 0; j < 2; j++)
                     {
                         string[] w = plus[j].Split('/');
-                        float tempVal = float.Parse(w[0]) / float.Parse(w[1]);
-                        required = required + tempVal;
+                        required = required + float.Parse(w[0]) / float.Parse(w[1]);
                     }
-                    string temp = required.ToString("F2");
-                    required = float.Parse(temp);
+                    required = float.Parse(required.ToString("F2"));
 
                     wire.GetComponent<Game2Question>().totalRequired = required;
                     wire.GetComponent<Game2Question>().valuesAllowed.Add(required);

@@ -106,20 +106,20 @@ public class Game2Settings : GenericGetText
                 
                     if (stage == 0)
                     {
-                        ChimneyGameQuestion cs = new ChimneyGameQuestion();
+                        ChimneyGameQuestion question = new ChimneyGameQuestion();
 
-                        cs.questionText = text[i][2].Split('|');
+                        question.questionText = text[i][2].Split('|');
 
                         for (int j = 0; j < 5; j++)
                         {
                             if (text[i][4] != string.Empty)
                             {
-                                cs.wireLengths.Add(1);
+                                question.wireLengths.Add(1);
                             }
                             else
                             {
-                                string[] wirelength = cs.questionText[j + 1].Split('/');
-                                cs.wireLengths.Add(float.Parse(wirelength[0]) / float.Parse(wirelength[1]));
+                                string[] wirelength = question.questionText[j + 1].Split('/');
+                                question.wireLengths.Add(float.Parse(wirelength[0]) / float.Parse(wirelength[1]));
                             }
 
                         }
@@ -129,25 +129,25 @@ public class Game2Settings : GenericGetText
                             int n = 0;
                             int.TryParse(text[i][6], out n);
 
-                            cs.wiresNeeded = n;
+                            question.wiresNeeded = n;
                         }
                         else
                         {
-                            cs.wiresNeeded = 0;
+                            question.wiresNeeded = 0;
                         }
 
-                        quests.Add(cs);
+                        quests.Add(question);
                     }
 
                     if (stage == 1)
                     {
-                        ChimneyStage2Question cs = new ChimneyStage2Question();
+                        ChimneyStage2Question question = new ChimneyStage2Question();
 
-                        cs.questionText = text[i][2].Split('|');
-                        cs.fractions = text[i][3].Split('|');
-                        cs.chimneyLengths = text[i][4].Split('|');
-                        cs.chimneysAllowed = text[i][6].Split('$');
-                        q2.Add(cs);
+                        question.questionText = text[i][2].Split('|');
+                        question.fractions = text[i][3].Split('|');
+                        question.chimneyLengths = text[i][4].Split('|');
+                        question.chimneysAllowed = text[i][6].Split('$');
+                        q2.Add(question);
                     }
 
                     if (stage == 2)
@@ -156,14 +156,14 @@ public class Game2Settings : GenericGetText
                         dragdrop.SetActive(false);
                         moveArea.SetActive(false);
 
-                        ChimneyStage2Question cs = new ChimneyStage2Question();
+                        ChimneyStage2Question question = new ChimneyStage2Question();
 
-                        cs.questionText = text[i][2].Split('|');
-                        cs.fractions = text[i][3].Split('|');
-                        cs.chimneyLengths = text[i][1].Split('|');
-                        cs.chimneysAllowed = text[i][4].Split('|');
+                        question.questionText = text[i][2].Split('|');
+                        question.fractions = text[i][3].Split('|');
+                        question.chimneyLengths = text[i][1].Split('|');
+                        question.chimneysAllowed = text[i][4].Split('|');
 
-                        q2.Add(cs);
+                        q2.Add(question);
                     }
                 
             }
@@ -202,10 +202,10 @@ public class Game2Settings : GenericGetText
                 wire.GetComponent<Game2Question>().wiresNeeded = quests[questionNo].wiresNeeded;
                 if (quests[questionNo].questionText.Length > 1)
                 {
-                    string[] tempTest = quests[questionNo].questionText[i + 1].Split('/');
+                    string[] fraction = quests[questionNo].questionText[i + 1].Split('/');
                     wire.transform.GetChild(0).GetChild(0).gameObject.SetActive(true);
-                    wire.transform.GetChild(0).GetChild(0).GetComponent<TextMeshPro>().text = tempTest[0];
-                    wire.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<TextMeshPro>().text = tempTest[1];
+                    wire.transform.GetChild(0).GetChild(0).GetComponent<TextMeshPro>().text = fraction[0];
+                    wire.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<TextMeshPro>().text = fraction[1];
                     wire.transform.GetChild(0).transform.parent = items.transform;
 
                     qText.GetComponent<TextMeshPro>().text = "Use 2 chimneys to complete these stands";
@@ -220,19 +220,19 @@ public class Game2Settings : GenericGetText
 
             for (int i = 0; i < startingFrac; i++)
             {
-                GameObject wire = Instantiate(pipe, new Vector3(2.8f + (i * 2), -8, -1), Quaternion.identity);
-                wire.transform.GetChild(0).GetComponent<TextMeshPro>().text = (i + 1).ToString();
-                wire.transform.GetChild(0).GetChild(1).GetComponent<TextMeshPro>().text = startingFrac.ToString();
-                wire.GetComponent<Game2Chimney>().wireValue = (float)(i + 1) / startingFrac;
-                wire.GetComponent<SpriteRenderer>().color = chimneyColours[startingFrac]; 
-                wire.transform.parent = items.transform;
+                GameObject chimney = Instantiate(pipe, new Vector3(2.8f + (i * 2), -8, -1), Quaternion.identity);
+                chimney.transform.GetChild(0).GetComponent<TextMeshPro>().text = (i + 1).ToString();
+                chimney.transform.GetChild(0).GetChild(1).GetComponent<TextMeshPro>().text = startingFrac.ToString();
+                chimney.GetComponent<Game2Chimney>().wireValue = (float)(i + 1) / startingFrac;
+                chimney.GetComponent<SpriteRenderer>().color = chimneyColours[startingFrac]; 
+                chimney.transform.parent = items.transform;
                 float yScale = 1f / startingFrac * 2 * (i + 1);
-                wire.transform.localScale = new Vector3(1, yScale, 1);
-                wire.transform.GetChild(0).localScale = new Vector3(0.5f, ((float)startingFrac / 4 / (i + 1)), 1);
+                chimney.transform.localScale = new Vector3(1, yScale, 1);
+                chimney.transform.GetChild(0).localScale = new Vector3(0.5f, ((float)startingFrac / 4 / (i + 1)), 1);
 
                 if (startingFrac == 8 && i == 7)
                 {
-                    Destroy(wire.gameObject);
+                    Destroy(chimney.gameObject);
                 }
             }
             questionNo++;
@@ -257,40 +257,40 @@ public class Game2Settings : GenericGetText
                         string[] w = plus[j].Split('/');
                         required = required + float.Parse(w[0]) / float.Parse(w[1]);
 
-                        string[] chimney = q2[questionNo].chimneysAllowed[i].Split('|');
-                        string[] wire1 = chimney[j].Split('/');
-                        float chimneyVal = float.Parse(wire1[0]) / float.Parse(wire1[1]);
+                        string[] allowed = q2[questionNo].chimneysAllowed[i].Split('|');
+                        string[] allowedFraction = allowed[j].Split('/');
+                        float chimneyVal = float.Parse(allowedFraction[0]) / float.Parse(allowedFraction[1]);
                         wire.GetComponent<Game2Question>().valuesAllowed.Add(chimneyVal);
 
                         GameObject whiteCircle = Instantiate(whitecircle, wire.transform.position + new Vector3(-0.5f + j, -1f, 0), Quaternion.identity);
                         whiteCircle.transform.parent = items.transform;
-                        int temp = 0;
-                        int.TryParse(wire1[1], out temp);
-                        whiteCircle.GetComponent<SpriteRenderer>().color = chimneyColours[temp];
+                        int allowedDenominator = 0;
+                        int.TryParse(allowedFraction[1], out allowedDenominator);
+                        whiteCircle.GetComponent<SpriteRenderer>().color = chimneyColours[allowedDenominator];
                     }                
                     wire.GetComponent<Game2Question>().totalRequired = required;
 
                     Destroy(wire.transform.GetChild(0).gameObject);
                     
-                    GameObject temp1 = Instantiate(qText, wire.transform.position + new Vector3(0, -2, 0), Quaternion.identity); 
-                    temp1.transform.GetComponent<TextMeshPro>().text = q2[questionNo].chimneyLengths[i];
+                    GameObject sumText = Instantiate(qText, wire.transform.position + new Vector3(0, -2, 0), Quaternion.identity); 
+                    sumText.transform.GetComponent<TextMeshPro>().text = q2[questionNo].chimneyLengths[i];
                     
-                    temp1.transform.parent = items.transform;
+                    sumText.transform.parent = items.transform;
                     string[] f = q2[questionNo].fractions[i].Split('/');
-                    float tempChim = float.Parse(f[0]) / float.Parse(f[1]);
+                    float chimneyValue = float.Parse(f[0]) / float.Parse(f[1]);
                     
-                    GameObject temp2 = Instantiate(pipe, new Vector3(2.8f + (i * 2), -8, -1), Quaternion.identity);
-                    temp2.transform.GetChild(0).GetComponent<TextMeshPro>().text = f[0];
-                    temp2.transform.GetChild(0).GetChild(1).GetComponent<TextMeshPro>().text = f[1];
-                    temp2.GetComponent<Game2Chimney>().wireValue = tempChim;
-                    int temp3 = 0;
-                    int.TryParse(f[1], out temp3);
-                    temp2.GetComponent<SpriteRenderer>().color = chimneyColours[temp3];
-                    temp2.transform.parent = items.transform;
+                    GameObject chimney = Instantiate(pipe, new Vector3(2.8f + (i * 2), -8, -1), Quaternion.identity);
+                    chimney.transform.GetChild(0).GetComponent<TextMeshPro>().text = f[0];
+                    chimney.transform.GetChild(0).GetChild(1).GetComponent<TextMeshPro>().text = f[1];
+                    chimney.GetComponent<Game2Chimney>().wireValue = chimneyValue;
+                    int denominator = 0;
+                    int.TryParse(f[1], out denominator);
+                    chimney.GetComponent<SpriteRenderer>().color = chimneyColours[denominator];
+                    chimney.transform.parent = items.transform;
 
                     float yScale = 1f / float.Parse(f[1]) * 2 * float.Parse(f[0]);
-                    temp2.transform.localScale = new Vector3(1, yScale, 1);
-                    temp2.transform.GetChild(0).localScale = new Vector3(0.5f, float.Parse(f[1]) / 4 / float.Parse(f[0]), 1);
+                    chimney.transform.localScale = new Vector3(1, yScale, 1);
+                    chimney.transform.GetChild(0).localScale = new Vector3(0.5f, float.Parse(f[1]) / 4 / float.Parse(f[0]), 1);
                 }
                 questionNo++;
             }
@@ -323,67 +323,67 @@ public class Game2Settings : GenericGetText
 
                     Destroy(wire.transform.GetChild(0).gameObject);
 
-                    GameObject temp1 = Instantiate(qText, wire.transform.position + new Vector3(0, -2, 0), Quaternion.identity);
-                    temp1.transform.GetComponent<TextMeshPro>().text = q2[questionNo].questionText[i + 1];
-                    temp1.transform.parent = items.transform;
+                    GameObject sumText = Instantiate(qText, wire.transform.position + new Vector3(0, -2, 0), Quaternion.identity);
+                    sumText.transform.GetComponent<TextMeshPro>().text = q2[questionNo].questionText[i + 1];
+                    sumText.transform.parent = items.transform;
 
                     string[] str = q2[questionNo].fractions[i].Split('/');
                     string whole = string.Empty;
                     if (str[0].Contains("1Ù") || str[0].Contains("2Ù"))                    
                     {
-                        string[] tempSplit = str[0].Split('Ù');
-                        whole = tempSplit[0];
+                        string[] wholeAndNumerator = str[0].Split('Ù');
+                        whole = wholeAndNumerator[0];
 
-                        str[0] = tempSplit[1];
+                        str[0] = wholeAndNumerator[1];
                     }
-                    float tempChim = 1;
+                    float chimneyValue = 1;
                     if(str.Length > 1)
                     {
-                        tempChim = float.Parse(str[0]) / float.Parse(str[1]);
+                        chimneyValue = float.Parse(str[0]) / float.Parse(str[1]);
                     }
 
                     int ranPos = Random.Range(0, posChoose.Count);
                     int xpos = posChoose[ranPos];
                     posChoose.RemoveAt(ranPos);
 
-                    GameObject temp2 = Instantiate(pipe, new Vector3(2.8f + (xpos * 2), -8, -1), Quaternion.identity);
+                    GameObject chimney = Instantiate(pipe, new Vector3(2.8f + (xpos * 2), -8, -1), Quaternion.identity);
 
                     if (str.Length > 1)
                     {
-                        temp2.transform.GetChild(0).GetComponent<TextMeshPro>().text = str[0];
-                        temp2.transform.GetChild(0).GetChild(1).GetComponent<TextMeshPro>().text = str[1];
-                        int temp3 = 0;
-                        int.TryParse(str[1], out temp3);
-                        temp2.GetComponent<SpriteRenderer>().color = chimneyColours[temp3];
-                        temp2.transform.GetChild(0).GetChild(2).GetComponent<TextMeshPro>().text = whole;
+                        chimney.transform.GetChild(0).GetComponent<TextMeshPro>().text = str[0];
+                        chimney.transform.GetChild(0).GetChild(1).GetComponent<TextMeshPro>().text = str[1];
+                        int denominator = 0;
+                        int.TryParse(str[1], out denominator);
+                        chimney.GetComponent<SpriteRenderer>().color = chimneyColours[denominator];
+                        chimney.transform.GetChild(0).GetChild(2).GetComponent<TextMeshPro>().text = whole;
 
                         if(whole == "1" || whole == "2")
                         {
-                            float val1 = float.Parse(whole);
-                            float val2 = float.Parse(str[0]);
-                            float val3 = float.Parse(str[1]);
+                            float wholeValue = float.Parse(whole);
+                            float numeratorValue = float.Parse(str[0]);
+                            float denominatorValue = float.Parse(str[1]);
 
-                            float temp4 = (val1 * val3) + val2;
-                            str[0] = temp4.ToString();
+                            float improperNumerator = (wholeValue * denominatorValue) + numeratorValue;
+                            str[0] = improperNumerator.ToString();
 
                         }
 
                         float yScale = 1f / float.Parse(str[1]) * 2 * (float.Parse(str[0]));
-                        temp2.transform.localScale = new Vector3(1, yScale, 1);
-                        temp2.transform.GetChild(0).localScale = new Vector3(0.5f, float.Parse(str[1]) / 4 / (float.Parse(str[0])), 1);
+                        chimney.transform.localScale = new Vector3(1, yScale, 1);
+                        chimney.transform.GetChild(0).localScale = new Vector3(0.5f, float.Parse(str[1]) / 4 / (float.Parse(str[0])), 1);
 
 
                     }
                     else
                     {
-                        temp2.transform.GetChild(0).GetChild(2).GetComponent<TextMeshPro>().text = str[0];
-                        temp2.transform.GetChild(0).GetChild(0).GetComponent<TextMeshPro>().text = string.Empty;
+                        chimney.transform.GetChild(0).GetChild(2).GetComponent<TextMeshPro>().text = str[0];
+                        chimney.transform.GetChild(0).GetChild(0).GetComponent<TextMeshPro>().text = string.Empty;
 
-                        temp2.transform.localScale = new Vector3(1, 2, 1);
-                        temp2.transform.GetChild(0).localScale = new Vector3(0.5f, 0.25f, 1);
+                        chimney.transform.localScale = new Vector3(1, 2, 1);
+                        chimney.transform.GetChild(0).localScale = new Vector3(0.5f, 0.25f, 1);
                     }
-                    temp2.GetComponent<Game2Chimney>().wireValue = required;
-                    temp2.transform.parent = items.transform;
+                    chimney.GetComponent<Game2Chimney>().wireValue = required;
+                    chimney.transform.parent = items.transform;
                 }
                 questionNo++;
             }
@@ -401,74 +401,74 @@ public class Game2Settings : GenericGetText
                 {
                     if (q2[questionNo].chimneyLengths.Length == 1)
                     {
-                        string[] splittext = q2[questionNo].fractions[i].Split('/');
-                        stage3.transform.GetChild(1).GetChild(i).GetChild(0).GetComponent<Game2Stage3Box>().character = splittext[0];
-                        stage3.transform.GetChild(1).GetChild(i).GetChild(1).GetComponent<Game2Stage3Box>().character = splittext[1];
+                        string[] chimney = q2[questionNo].fractions[i].Split('/');
+                        stage3.transform.GetChild(1).GetChild(i).GetChild(0).GetComponent<Game2Stage3Box>().character = chimney[0];
+                        stage3.transform.GetChild(1).GetChild(i).GetChild(1).GetComponent<Game2Stage3Box>().character = chimney[1];
 
-                        string[] splittext2 = q2[questionNo].chimneyLengths[0].Split('/');
-                        stage3.transform.GetChild(1).GetChild(i).GetChild(2).GetComponent<Game2Stage3Box>().character = splittext2[0];
-                        stage3.transform.GetChild(1).GetChild(i).GetChild(3).GetComponent<Game2Stage3Box>().character = splittext2[1];
+                        string[] stand = q2[questionNo].chimneyLengths[0].Split('/');
+                        stage3.transform.GetChild(1).GetChild(i).GetChild(2).GetComponent<Game2Stage3Box>().character = stand[0];
+                        stage3.transform.GetChild(1).GetChild(i).GetChild(3).GetComponent<Game2Stage3Box>().character = stand[1];
 
-                        string[] splittext3 = q2[questionNo].chimneysAllowed[i].Split('/');
-                        stage3.transform.GetChild(1).GetChild(i).GetChild(4).GetComponent<Game2Stage3Box>().character = splittext3[0];
-                        stage3.transform.GetChild(1).GetChild(i).GetChild(5).GetComponent<Game2Stage3Box>().character = splittext3[1];
+                        string[] remaining = q2[questionNo].chimneysAllowed[i].Split('/');
+                        stage3.transform.GetChild(1).GetChild(i).GetChild(4).GetComponent<Game2Stage3Box>().character = remaining[0];
+                        stage3.transform.GetChild(1).GetChild(i).GetChild(5).GetComponent<Game2Stage3Box>().character = remaining[1];
 
                         stage3.transform.GetChild(1).GetChild(i).GetChild(6).GetComponent<Game2Stage3Box>().character = "-";
                         stage3.transform.GetChild(1).GetChild(i).GetChild(7).GetComponent<Game2Stage3Box>().character = "=";
 
-                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(0).GetComponent<TextMeshPro>().text = splittext2[0];
-                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(1).GetComponent<TextMeshPro>().text = splittext2[1];
-                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(3).GetComponent<TextMeshPro>().text = splittext[0];
-                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(4).GetComponent<TextMeshPro>().text = splittext[1];
+                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(0).GetComponent<TextMeshPro>().text = stand[0];
+                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(1).GetComponent<TextMeshPro>().text = stand[1];
+                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(3).GetComponent<TextMeshPro>().text = chimney[0];
+                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(4).GetComponent<TextMeshPro>().text = chimney[1];
                     }
                     else
                     {
-                        int tempInt = 0;
-                        int.TryParse(q2[questionNo].chimneyLengths[1], out tempInt);
+                        int scale = 0;
+                        int.TryParse(q2[questionNo].chimneyLengths[1], out scale);
 
-                        int temp1 = 0;
-                        int temp2 = 0;
+                        int chimneyNumerator = 0;
+                        int chimneyDenominator = 0;
 
-                        int temp3 = 0;
-                        int temp4 = 0;
+                        int standNumerator = 0;
+                        int standDenominator = 0;
 
-                        string[] splittext = q2[questionNo].fractions[i].Split('/');
-                        string[] splittext2 = q2[questionNo].chimneyLengths[0].Split('/');
+                        string[] chimney = q2[questionNo].fractions[i].Split('/');
+                        string[] stand = q2[questionNo].chimneyLengths[0].Split('/');
 
-                        int.TryParse(splittext[0], out temp1);
-                        int.TryParse(splittext[1], out temp2);
+                        int.TryParse(chimney[0], out chimneyNumerator);
+                        int.TryParse(chimney[1], out chimneyDenominator);
 
-                        int.TryParse(splittext2[0], out temp3); 
-                        int.TryParse(splittext2[1], out temp4);
+                        int.TryParse(stand[0], out standNumerator); 
+                        int.TryParse(stand[1], out standDenominator);
                         
-                        if(temp2 < temp4)
+                        if(chimneyDenominator < standDenominator)
                         {
-                            temp1 = temp1 * tempInt;
-                            temp2 = temp2 * tempInt;
+                            chimneyNumerator = chimneyNumerator * scale;
+                            chimneyDenominator = chimneyDenominator * scale;
                         }
                         else
                         {
-                            temp3 = temp3 * tempInt;
-                            temp4 = temp4 * tempInt;
+                            standNumerator = standNumerator * scale;
+                            standDenominator = standDenominator * scale;
                         }
 
-                        stage3.transform.GetChild(1).GetChild(i).GetChild(0).GetComponent<Game2Stage3Box>().character = temp1.ToString();
-                        stage3.transform.GetChild(1).GetChild(i).GetChild(1).GetComponent<Game2Stage3Box>().character = temp2.ToString();
+                        stage3.transform.GetChild(1).GetChild(i).GetChild(0).GetComponent<Game2Stage3Box>().character = chimneyNumerator.ToString();
+                        stage3.transform.GetChild(1).GetChild(i).GetChild(1).GetComponent<Game2Stage3Box>().character = chimneyDenominator.ToString();
 
-                        stage3.transform.GetChild(1).GetChild(i).GetChild(2).GetComponent<Game2Stage3Box>().character = temp3.ToString();
-                        stage3.transform.GetChild(1).GetChild(i).GetChild(3).GetComponent<Game2Stage3Box>().character = temp4.ToString();
+                        stage3.transform.GetChild(1).GetChild(i).GetChild(2).GetComponent<Game2Stage3Box>().character = standNumerator.ToString();
+                        stage3.transform.GetChild(1).GetChild(i).GetChild(3).GetComponent<Game2Stage3Box>().character = standDenominator.ToString();
 
-                        string[] splittext3 = q2[questionNo].chimneysAllowed[i].Split('/');
-                        stage3.transform.GetChild(1).GetChild(i).GetChild(4).GetComponent<Game2Stage3Box>().character = splittext3[0];
-                        stage3.transform.GetChild(1).GetChild(i).GetChild(5).GetComponent<Game2Stage3Box>().character = splittext3[1];
+                        string[] remaining = q2[questionNo].chimneysAllowed[i].Split('/');
+                        stage3.transform.GetChild(1).GetChild(i).GetChild(4).GetComponent<Game2Stage3Box>().character = remaining[0];
+                        stage3.transform.GetChild(1).GetChild(i).GetChild(5).GetComponent<Game2Stage3Box>().character = remaining[1];
 
                         stage3.transform.GetChild(1).GetChild(i).GetChild(6).GetComponent<Game2Stage3Box>().character = "-";
                         stage3.transform.GetChild(1).GetChild(i).GetChild(7).GetComponent<Game2Stage3Box>().character = "=";
 
-                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(0).GetComponent<TextMeshPro>().text = splittext2[0];
-                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(1).GetComponent<TextMeshPro>().text = splittext2[1];
-                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(3).GetComponent<TextMeshPro>().text = splittext[0];
-                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(4).GetComponent<TextMeshPro>().text = splittext[1];
+                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(0).GetComponent<TextMeshPro>().text = stand[0];
+                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(1).GetComponent<TextMeshPro>().text = stand[1];
+                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(3).GetComponent<TextMeshPro>().text = chimney[0];
+                        stage3.transform.GetChild(1).GetChild(i + 3).GetChild(4).GetComponent<TextMeshPro>().text = chimney[1];
 
 
                     }
@@ -485,18 +485,18 @@ public class Game2Settings : GenericGetText
                 {
                     0, 1, 2, 3
                 };
-                int val1, val2, val3, val4;
-                string[] str = q2[questionNo].questionText[0].Split(' ');
+                int firstNumerator, firstDenominator, secondNumerator, secondDenominator;
+                string[] words = q2[questionNo].questionText[0].Split(' ');
 
-                string[] str1 = str[1].Split('+');
-                string[] str2 = str1[0].Split('/');
-                string[] str3 = str1[1].Split('/');
-                int.TryParse(str2[0], out val1);
-                int.TryParse(str2[1], out val2);
-                int.TryParse(str3[0], out val3);
-                int.TryParse(str3[1], out val4);
+                string[] addends = words[1].Split('+');
+                string[] first = addends[0].Split('/');
+                string[] second = addends[1].Split('/');
+                int.TryParse(first[0], out firstNumerator);
+                int.TryParse(first[1], out firstDenominator);
+                int.TryParse(second[0], out secondNumerator);
+                int.TryParse(second[1], out secondDenominator);
 
-                stage3.transform.GetChild(0).GetChild(2).GetComponent<TEXDraw3D>().text = " Remove \\frac{" + val1.ToString() + "}{" + (val2).ToString() + "} +  \\frac{" + (val3).ToString() + "}{" + (val4).ToString() + "}";
+                stage3.transform.GetChild(0).GetChild(2).GetComponent<TEXDraw3D>().text = " Remove \\frac{" + firstNumerator.ToString() + "}{" + firstDenominator.ToString() + "} +  \\frac{" + secondNumerator.ToString() + "}{" + secondDenominator.ToString() + "}";
 
                 for (int i = 0; i < 4; i++)
                 {
@@ -508,18 +508,18 @@ public class Game2Settings : GenericGetText
 
                     if (q2[questionNo].chimneysAllowed[i].Contains("Ù"))
                     {
-                        string[] str4 = q2[questionNo].chimneysAllowed[i].Split('Ù');
-                        stage3.transform.GetChild(0).GetChild(1).GetChild(xpos).GetChild(0).GetComponent<TextMeshPro>().text = str4[0];
+                        string[] wholeAndFraction = q2[questionNo].chimneysAllowed[i].Split('Ù');
+                        stage3.transform.GetChild(0).GetChild(1).GetChild(xpos).GetChild(0).GetComponent<TextMeshPro>().text = wholeAndFraction[0];
 
-                        string[] str5 = str4[1].Split('/');
-                        stage3.transform.GetChild(0).GetChild(1).GetChild(xpos).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = str5[0];
-                        stage3.transform.GetChild(0).GetChild(1).GetChild(xpos).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = str5[1];
+                        string[] fraction = wholeAndFraction[1].Split('/');
+                        stage3.transform.GetChild(0).GetChild(1).GetChild(xpos).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = fraction[0];
+                        stage3.transform.GetChild(0).GetChild(1).GetChild(xpos).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = fraction[1];
                     }
                     else
                     {
-                        string[] str4 = q2[questionNo].chimneysAllowed[i].Split('/');
-                        stage3.transform.GetChild(0).GetChild(1).GetChild(xpos).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = str4[0];
-                        stage3.transform.GetChild(0).GetChild(1).GetChild(xpos).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = str4[1];
+                        string[] fraction = q2[questionNo].chimneysAllowed[i].Split('/');
+                        stage3.transform.GetChild(0).GetChild(1).GetChild(xpos).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = fraction[0];
+                        stage3.transform.GetChild(0).GetChild(1).GetChild(xpos).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = fraction[1];
                     }
                     
 
@@ -529,18 +529,18 @@ public class Game2Settings : GenericGetText
 
                 for(int i = 0; i < 4; i++)
                 {
-                    int tempInt = 0;
-                    int tempInt1 = 0;
+                    int denominator = 0;
+                    int numerator = 0;
 
-                    string[] str4 = q2[questionNo].fractions[i].Split('/');
-                    int.TryParse(str4[0], out tempInt1);
-                    int.TryParse(str4[1], out tempInt);
-                    for (int j = 0; j < tempInt1; j++)
+                    string[] fraction = q2[questionNo].fractions[i].Split('/');
+                    int.TryParse(fraction[0], out numerator);
+                    int.TryParse(fraction[1], out denominator);
+                    for (int j = 0; j < numerator; j++)
                     {
-                        GameObject temp = Instantiate(pipe, questions[i].transform.position + new Vector3(0, (j * 1.85f) - 0.3f, 0), Quaternion.identity);
-                        temp.transform.parent = items.transform;
-                        temp.transform.GetChild(0).GetComponent<TextMeshPro>().text = "1";
-                        temp.transform.GetChild(0).GetChild(1).GetComponent<TextMeshPro>().text = tempInt.ToString();
+                        GameObject chimney = Instantiate(pipe, questions[i].transform.position + new Vector3(0, (j * 1.85f) - 0.3f, 0), Quaternion.identity);
+                        chimney.transform.parent = items.transform;
+                        chimney.transform.GetChild(0).GetComponent<TextMeshPro>().text = "1";
+                        chimney.transform.GetChild(0).GetChild(1).GetComponent<TextMeshPro>().text = denominator.ToString();
                     }
                 }
 
@@ -721,24 +721,24 @@ public class Game2Settings : GenericGetText
     {
         if (answeredTopics.Count > 0)
         {
-            int temp = 0;
+            int i = 0;
 
-            for (temp = 0; temp < answeredTopics.Count; temp++)
+            for (i = 0; i < answeredTopics.Count; i++)
             {
-                if (answeredTopics[temp].topic_key == id)
+                if (answeredTopics[i].topic_key == id)
                 {
-                    answeredTopics[temp].num_asked++;
+                    answeredTopics[i].num_asked++;
                     if (correct == true)
                     {
-                        answeredTopics[temp].num_correct++;
+                        answeredTopics[i].num_correct++;
                     }
-                    answeredTopics[temp].average_ans_time = timeTakenToAnswer / answeredTopics[temp].num_asked;
+                    answeredTopics[i].average_ans_time = timeTakenToAnswer / answeredTopics[i].num_asked;
                     break;
                 }
             }
-            if (temp == answeredTopics.Count)
+            if (i == answeredTopics.Count)
             {
-                if (answeredTopics[temp - 1].topic_key != id)
+                if (answeredTopics[i - 1].topic_key != id)
                 {
                     answeredTopics.Add(new TopicInfoHolder());
                     answeredTopics[answeredTopics.Count - 1].topic_key = id;

@@ -66,13 +66,13 @@ public class Game2Question : MonoBehaviour
 
         answer.Sort();
 
-        string theWires = string.Empty;
+        string wireCombination = string.Empty;
         for(int k = 0; k < answer.Count; k++)
         {
-            theWires += answer[k].ToString();
+            wireCombination += answer[k].ToString();
         }
 
-        settings.dontDuplicate.Add(theWires);
+        settings.dontDuplicate.Add(wireCombination);
 
         settings.wiresAnswered++;
         settings.correctAmount++;
@@ -134,22 +134,22 @@ public class Game2Question : MonoBehaviour
                 {
                     if (total + other.GetComponent<Game2Chimney>().wireValue >= totalRequired - 0.01f)
                     {
-                        List<float> answerThing = new List<float>();
+                        List<float> wireValues = new List<float>();
                         for (int j = 0; j < transform.childCount; j++)
                         {
-                            answerThing.Add(transform.GetChild(j).GetComponent<Game2Chimney>().wireValue);
+                            wireValues.Add(transform.GetChild(j).GetComponent<Game2Chimney>().wireValue);
                         }
-                        answerThing.Add(other.GetComponent<Game2Chimney>().wireValue);
+                        wireValues.Add(other.GetComponent<Game2Chimney>().wireValue);
 
-                        answerThing.Sort();
+                        wireValues.Sort();
 
-                        string theWires = string.Empty;
-                        for (int k = 0; k < answerThing.Count; k++)
+                        string wireCombination = string.Empty;
+                        for (int k = 0; k < wireValues.Count; k++)
                         {
-                            theWires += answerThing[k].ToString();
+                            wireCombination += wireValues[k].ToString();
                         }
 
-                        if(settings.stage == 0 && settings.dontDuplicate.Contains(theWires))
+                        if(settings.stage == 0 && settings.dontDuplicate.Contains(wireCombination))
                         {
                             if(settings.popUp != null)
                             {
@@ -215,22 +215,22 @@ public class Game2Question : MonoBehaviour
                 {
                     if (total + other.GetComponent<Game2Chimney>().wireValue >= totalRequired - 0.01f)
                     {
-                        List<float> answerThing = new List<float>();
+                        List<float> wireValues = new List<float>();
                         for (int j = 0; j < transform.childCount; j++)
                         {
-                            answerThing.Add(transform.GetChild(j).GetComponent<Game2Chimney>().wireValue);
+                            wireValues.Add(transform.GetChild(j).GetComponent<Game2Chimney>().wireValue);
                         }
-                        answerThing.Add(other.GetComponent<Game2Chimney>().wireValue);
+                        wireValues.Add(other.GetComponent<Game2Chimney>().wireValue);
 
-                        answerThing.Sort();
+                        wireValues.Sort();
 
-                        string theWires = string.Empty;
-                        for (int k = 0; k < answerThing.Count; k++)
+                        string wireCombination = string.Empty;
+                        for (int k = 0; k < wireValues.Count; k++)
                         {
-                            theWires += answerThing[k].ToString();
+                            wireCombination += wireValues[k].ToString();
                         }
 
-                        if (settings.stage == 0 && settings.dontDuplicate.Contains(theWires))
+                        if (settings.stage == 0 && settings.dontDuplicate.Contains(wireCombination))
                         {
                             if (settings.popUp != null)
                             {

@@ -7,7 +7,7 @@ public class Game2Stage3Drag : MonoBehaviour
 
 	private Vector3 offset;
 	private Camera cam;
-	private GameObject cha;
+	private GameObject box;
 
 	void Start()
 	{
@@ -51,16 +51,16 @@ public class Game2Stage3Drag : MonoBehaviour
 			screenY = cam.ScreenToWorldPoint(Input.mousePosition).y;
 		}
 
-		Vector3 temp = new Vector3(screenX, screenY, transform.position.z - offset.z);
-		transform.position = temp + offset;
+		Vector3 point = new Vector3(screenX, screenY, transform.position.z - offset.z);
+		transform.position = point + offset;
 	}
 
 	void OnMouseUp()
 	{
-		if (cha != null && cha.name.Contains("92"))
+		if (box != null && box.name.Contains("92"))
 		{
-			cha.GetComponent<Game2Stage3Box>().cha = gameObject;
-			cha.GetComponent<Game2Stage3Box>().CheckLetter();
+			box.GetComponent<Game2Stage3Box>().cha = gameObject;
+			box.GetComponent<Game2Stage3Box>().CheckLetter();
 		}
 
 		transform.position = startPos;
@@ -68,12 +68,12 @@ public class Game2Stage3Drag : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
-		cha = other.gameObject;
+		box = other.gameObject;
 	}
 
 	void OnTriggerExit(Collider other)
 	{
-		if (other.gameObject == cha)
-			cha = null;
+		if (other.gameObject == box)
+			box = null;
 	}
 }

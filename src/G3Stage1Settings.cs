@@ -224,17 +224,16 @@ public class G3Stage1Settings : GenericGetText
                 denominator = denArray[Random.Range(0, denArray.Length)];
             }
 
-            int tempNum1 = wholeNum * denominator;
-            while (tempNum1 % numerator != 0 || tempNum1 % denominator != 0)
+            int total = wholeNum * denominator;
+            while (total % numerator != 0 || total % denominator != 0)
             {
-                tempNum1++;
+                total++;
             }
 
-            int finalNum = ((tempNum1 / denominator) * numerator);
-            correctValue = finalNum;
+            correctValue = (total / denominator) * numerator;
 
             qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("XYZ", obstacles[obs]);
-            qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("NUM", tempNum1.ToString());
+            qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("NUM", total.ToString());
             qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("FRAC", numerator.ToString() + "/" + denominator.ToString());
             
             if (numerator > denominator)
@@ -262,12 +261,12 @@ public class G3Stage1Settings : GenericGetText
 
                 for (int p = 2; p < numberline.transform.childCount; p++)
                 {
-                    float tempNum2 = (tempNum1 / (float) denominator) * p;
-                    numberline.transform.GetChild(p).GetComponent<TextMeshPro>().text = tempNum2.ToString();
+                    float tickValue = (total / (float) denominator) * p;
+                    numberline.transform.GetChild(p).GetComponent<TextMeshPro>().text = tickValue.ToString();
                 }
 
-                float pos3 = (numerator / (float) denominator);
-                numberline.transform.GetChild(0).GetComponent<LineRenderer>().SetPosition(1, Vector3.Lerp(new Vector3(-13, 0, -0.2f), new Vector3(13, 0, -0.2f), pos3));
+                float fractionPosition = (numerator / (float) denominator);
+                numberline.transform.GetChild(0).GetComponent<LineRenderer>().SetPosition(1, Vector3.Lerp(new Vector3(-13, 0, -0.2f), new Vector3(13, 0, -0.2f), fractionPosition));
             }
             else
             {
@@ -299,13 +298,13 @@ public class G3Stage1Settings : GenericGetText
 
                 for (int p = 2; p < numberline.transform.childCount; p++)
                 {
-                    float tempNum2 = (tempNum1 / (float) denominator) * (p-1);
-                    numberline.transform.GetChild(p).GetComponent<TextMeshPro>().text = tempNum2.ToString();
+                    float tickValue = (total / (float) denominator) * (p-1);
+                    numberline.transform.GetChild(p).GetComponent<TextMeshPro>().text = tickValue.ToString();
                 }
             
             
-                float pos3 = (numerator / (float) denominator);
-                numberline.transform.GetChild(0).GetComponent<LineRenderer>().SetPosition(1, Vector3.Lerp(new Vector3(-9, 0, -0.2f), new Vector3(9, 0, -0.2f), pos3));
+                float fractionPosition = (numerator / (float) denominator);
+                numberline.transform.GetChild(0).GetComponent<LineRenderer>().SetPosition(1, Vector3.Lerp(new Vector3(-9, 0, -0.2f), new Vector3(9, 0, -0.2f), fractionPosition));
             }
         }
 

@@ -343,10 +343,9 @@ public class G3Stage1Settings : GenericGetText
                 numerator = fraction[n][0];
                 denominator = fraction[n][1];
 
-                int den = Random.Range(2, denominator);
-                ShowBags(den);
-                int num = numerator * den;
-                correctValue = num;
+                int bagCount = Random.Range(2, denominator);
+                ShowBags(bagCount);
+                correctValue = numerator * bagCount;
                 
                 keypad.transform.GetChild(13).gameObject.SetActive(true);
                 
@@ -355,7 +354,7 @@ public class G3Stage1Settings : GenericGetText
 
                 keypad.transform.GetChild(13).GetChild(1).GetComponent<TextMeshPro>().text = denominator.ToString();
                 
-                qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("NUM", den.ToString());
+                qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("NUM", bagCount.ToString());
                 qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("FRAC", numerator.ToString() + "/" + denominator.ToString());
             }
 
@@ -365,10 +364,9 @@ public class G3Stage1Settings : GenericGetText
                 numerator = fraction[n][0];
                 denominator = fraction[n][1];
 
-                int num = Random.Range(2, 6)*denominator;
-                ShowBags(num);
-                int pos3 = numerator * num;
-                correctValue = pos3;
+                int bagCount = Random.Range(2, 6)*denominator;
+                ShowBags(bagCount);
+                correctValue = numerator * bagCount;
                 
                 keypad.transform.GetChild(13).gameObject.SetActive(true);
                 
@@ -377,7 +375,7 @@ public class G3Stage1Settings : GenericGetText
 
                 keypad.transform.GetChild(13).GetChild(1).GetComponent<TextMeshPro>().text = denominator.ToString();
                 
-                qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("NUM", num.ToString());
+                qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("NUM", bagCount.ToString());
                 qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("FRAC", numerator.ToString() + "/" + denominator.ToString());
             }
             
@@ -387,10 +385,9 @@ public class G3Stage1Settings : GenericGetText
                 numerator = fraction[n][0];
                 denominator = fraction[n][1];
                 
-                int num = Random.Range(2, 11);
-                ShowBags(num);
-                int pos3 = numerator * num;
-                correctValue = pos3;
+                int bagCount = Random.Range(2, 11);
+                ShowBags(bagCount);
+                correctValue = numerator * bagCount;
                 
                 keypad.transform.GetChild(13).gameObject.SetActive(true);
                 
@@ -399,7 +396,7 @@ public class G3Stage1Settings : GenericGetText
 
                 keypad.transform.GetChild(13).GetChild(1).GetComponent<TextMeshPro>().text = denominator.ToString();
                 
-                qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("NUM", num.ToString());
+                qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("NUM", bagCount.ToString());
                 qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("FRAC", numerator.ToString() + "/" + denominator.ToString());
             }
 
@@ -526,18 +523,18 @@ public class G3Stage1Settings : GenericGetText
         }
     }
 
-    private void ShowBags(int num)
+    private void ShowBags(int bagCount)
     {
-        if (num > 10)
+        if (bagCount > 10)
         {
             bags.transform.GetChild(10).gameObject.SetActive(true);
             bags.transform.GetChild(10).GetChild(1).GetComponent<TextMeshPro>().text = "1";
             bags.transform.GetChild(10).GetChild(2).GetComponent<TextMeshPro>().text = denominator.ToString();
-            bags.transform.GetChild(10).GetChild(3).GetComponent<TextMeshPro>().text = "X " + num;
+            bags.transform.GetChild(10).GetChild(3).GetComponent<TextMeshPro>().text = "X " + bagCount;
         }
         else
         {
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < bagCount; i++)
             {
                 bags.transform.GetChild(i).gameObject.SetActive(true);
                 bags.transform.GetChild(i).GetChild(2).GetComponent<TextMeshPro>().text = denominator.ToString();

@@ -208,12 +208,12 @@ public class G3Stage1Settings : GenericGetText
             int[] wholeNums = {5,10,20,25};
             int wholeNum = wholeNums[Random.Range(0, wholeNums.Length)];
 
-            int num = Random.Range(0, fraction.Count);
+            int n = Random.Range(0, fraction.Count);
 
             if (mapsAnswered != 2)
             {
-                numerator = fraction[num][0];
-                denominator = fraction[num][1];
+                numerator = fraction[n][0];
+                denominator = fraction[n][1];
             }
             else
             {
@@ -410,8 +410,8 @@ public class G3Stage1Settings : GenericGetText
         {
             fraction.Clear();
             
-            int d1 = 0;
-            int d2 = 0;
+            int secondNumerator = 0;
+            int secondDenominator = 0;
                     
             GameObject qm = Instantiate(mapQuestions, Vector3.zero, Quaternion.identity);
             qm.transform.parent = junk.transform;
@@ -440,35 +440,35 @@ public class G3Stage1Settings : GenericGetText
                 fraction.Add(new int[] { 1, 6 });
                 fraction.Add(new int[] { 1, 8 });
 
-                int n1 = Random.Range(0, fraction.Count);
-                numerator = fraction[n1][0];
-                denominator = fraction[n1][1];
+                int n = Random.Range(0, fraction.Count);
+                numerator = fraction[n][0];
+                denominator = fraction[n][1];
 
-                n1 = Random.Range(0, fraction.Count);
-                d1 = fraction[n1][0];
-                d2 = fraction[n1][1];
+                n = Random.Range(0, fraction.Count);
+                secondNumerator = fraction[n][0];
+                secondDenominator = fraction[n][1];
 
-                matchedDenominators.Add(denominator * d2);
+                matchedDenominators.Add(denominator * secondDenominator);
             }
             else
             {
                 denominator = Random.Range(2, 11);
                 numerator = Random.Range(1, denominator);
 
-                d2 = Random.Range(2, 11);
-                d1 = Random.Range(1, d2);
+                secondDenominator = Random.Range(2, 11);
+                secondNumerator = Random.Range(1, secondDenominator);
             
-                matchedDenominators.Add(numerator * d1);
+                matchedDenominators.Add(numerator * secondNumerator);
             }
             
             qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("FRAC1", numerator.ToString() + "/" + denominator.ToString());
-            qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("FRAC2", d1.ToString() + "/" + d2.ToString());
+            qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("FRAC2", secondNumerator.ToString() + "/" + secondDenominator.ToString());
 
             
-            MakeGrid(numerator, d1, denominator, d2, qm.transform.GetChild(13).gameObject);
+            MakeGrid(numerator, secondNumerator, denominator, secondDenominator, qm.transform.GetChild(13).gameObject);
             
-            numerator *= d1;
-            denominator *= d2;
+            numerator *= secondNumerator;
+            denominator *= secondDenominator;
             
             correctValue = numerator;
             

@@ -208,12 +208,12 @@ public class G3Stage1Settings : GenericGetText
             int[] wholeNums = {5,10,20,25};
             int wholeNum = wholeNums[Random.Range(0, wholeNums.Length)];
 
-            int num = Random.Range(0, fraction.Count);
+            int n = Random.Range(0, fraction.Count);
 
             if (mapsAnswered != 2)
             {
-                numerator = fraction[num][0];
-                denominator = fraction[num][1];
+                numerator = fraction[n][0];
+                denominator = fraction[n][1];
             }
             else
             {
@@ -224,17 +224,16 @@ public class G3Stage1Settings : GenericGetText
                 denominator = denArray[Random.Range(0, denArray.Length)];
             }
 
-            int tempNum1 = wholeNum * denominator;
-            while (tempNum1 % numerator != 0 || tempNum1 % denominator != 0)
+            int total = wholeNum * denominator;
+            while (total % numerator != 0 || total % denominator != 0)
             {
-                tempNum1++;
+                total++;
             }
 
-            int finalNum = ((tempNum1 / denominator) * numerator);
-            correctValue = finalNum;
+            correctValue = (total / denominator) * numerator;
 
             qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("XYZ", obstacles[obs]);
-            qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("NUM", tempNum1.ToString());
+            qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("NUM", total.ToString());
             qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("FRAC", numerator.ToString() + "/" + denominator.ToString());
             
             if (numerator > denominator)
@@ -262,12 +261,12 @@ public class G3Stage1Settings : GenericGetText
 
                 for (int p = 2; p < numberline.transform.childCount; p++)
                 {
-                    float tempNum2 = (tempNum1 / (float) denominator) * p;
-                    numberline.transform.GetChild(p).GetComponent<TextMeshPro>().text = tempNum2.ToString();
+                    float tickValue = (total / (float) denominator) * p;
+                    numberline.transform.GetChild(p).GetComponent<TextMeshPro>().text = tickValue.ToString();
                 }
 
-                float pos3 = (numerator / (float) denominator);
-                numberline.transform.GetChild(0).GetComponent<LineRenderer>().SetPosition(1, Vector3.Lerp(new Vector3(-13, 0, -0.2f), new Vector3(13, 0, -0.2f), pos3));
+                float fractionPosition = (numerator / (float) denominator);
+                numberline.transform.GetChild(0).GetComponent<LineRenderer>().SetPosition(1, Vector3.Lerp(new Vector3(-13, 0, -0.2f), new Vector3(13, 0, -0.2f), fractionPosition));
             }
             else
             {
@@ -299,13 +298,13 @@ public class G3Stage1Settings : GenericGetText
 
                 for (int p = 2; p < numberline.transform.childCount; p++)
                 {
-                    float tempNum2 = (tempNum1 / (float) denominator) * (p-1);
-                    numberline.transform.GetChild(p).GetComponent<TextMeshPro>().text = tempNum2.ToString();
+                    float tickValue = (total / (float) denominator) * (p-1);
+                    numberline.transform.GetChild(p).GetComponent<TextMeshPro>().text = tickValue.ToString();
                 }
             
             
-                float pos3 = (numerator / (float) denominator);
-                numberline.transform.GetChild(0).GetComponent<LineRenderer>().SetPosition(1, Vector3.Lerp(new Vector3(-9, 0, -0.2f), new Vector3(9, 0, -0.2f), pos3));
+                float fractionPosition = (numerator / (float) denominator);
+                numberline.transform.GetChild(0).GetComponent<LineRenderer>().SetPosition(1, Vector3.Lerp(new Vector3(-9, 0, -0.2f), new Vector3(9, 0, -0.2f), fractionPosition));
             }
         }
 
@@ -344,10 +343,9 @@ public class G3Stage1Settings : GenericGetText
                 numerator = fraction[n][0];
                 denominator = fraction[n][1];
 
-                int den = Random.Range(2, denominator);
-                ShowBags(den);
-                int num = numerator * den;
-                correctValue = num;
+                int bagCount = Random.Range(2, denominator);
+                ShowBags(bagCount);
+                correctValue = numerator * bagCount;
                 
                 keypad.transform.GetChild(13).gameObject.SetActive(true);
                 
@@ -356,7 +354,7 @@ public class G3Stage1Settings : GenericGetText
 
                 keypad.transform.GetChild(13).GetChild(1).GetComponent<TextMeshPro>().text = denominator.ToString();
                 
-                qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("NUM", den.ToString());
+                qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("NUM", bagCount.ToString());
                 qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("FRAC", numerator.ToString() + "/" + denominator.ToString());
             }
 
@@ -366,10 +364,9 @@ public class G3Stage1Settings : GenericGetText
                 numerator = fraction[n][0];
                 denominator = fraction[n][1];
 
-                int num = Random.Range(2, 6)*denominator;
-                ShowBags(num);
-                int pos3 = numerator * num;
-                correctValue = pos3;
+                int bagCount = Random.Range(2, 6)*denominator;
+                ShowBags(bagCount);
+                correctValue = numerator * bagCount;
                 
                 keypad.transform.GetChild(13).gameObject.SetActive(true);
                 
@@ -378,7 +375,7 @@ public class G3Stage1Settings : GenericGetText
 
                 keypad.transform.GetChild(13).GetChild(1).GetComponent<TextMeshPro>().text = denominator.ToString();
                 
-                qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("NUM", num.ToString());
+                qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("NUM", bagCount.ToString());
                 qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("FRAC", numerator.ToString() + "/" + denominator.ToString());
             }
             
@@ -388,10 +385,9 @@ public class G3Stage1Settings : GenericGetText
                 numerator = fraction[n][0];
                 denominator = fraction[n][1];
                 
-                int num = Random.Range(2, 11);
-                ShowBags(num);
-                int pos3 = numerator * num;
-                correctValue = pos3;
+                int bagCount = Random.Range(2, 11);
+                ShowBags(bagCount);
+                correctValue = numerator * bagCount;
                 
                 keypad.transform.GetChild(13).gameObject.SetActive(true);
                 
@@ -400,7 +396,7 @@ public class G3Stage1Settings : GenericGetText
 
                 keypad.transform.GetChild(13).GetChild(1).GetComponent<TextMeshPro>().text = denominator.ToString();
                 
-                qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("NUM", num.ToString());
+                qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("NUM", bagCount.ToString());
                 qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("FRAC", numerator.ToString() + "/" + denominator.ToString());
             }
 
@@ -414,8 +410,8 @@ public class G3Stage1Settings : GenericGetText
         {
             fraction.Clear();
             
-            int d1 = 0;
-            int d2 = 0;
+            int secondNumerator = 0;
+            int secondDenominator = 0;
                     
             GameObject qm = Instantiate(mapQuestions, Vector3.zero, Quaternion.identity);
             qm.transform.parent = junk.transform;
@@ -444,35 +440,35 @@ public class G3Stage1Settings : GenericGetText
                 fraction.Add(new int[] { 1, 6 });
                 fraction.Add(new int[] { 1, 8 });
 
-                int n1 = Random.Range(0, fraction.Count);
-                numerator = fraction[n1][0];
-                denominator = fraction[n1][1];
+                int n = Random.Range(0, fraction.Count);
+                numerator = fraction[n][0];
+                denominator = fraction[n][1];
 
-                n1 = Random.Range(0, fraction.Count);
-                d1 = fraction[n1][0];
-                d2 = fraction[n1][1];
+                n = Random.Range(0, fraction.Count);
+                secondNumerator = fraction[n][0];
+                secondDenominator = fraction[n][1];
 
-                matchedDenominators.Add(denominator * d2);
+                matchedDenominators.Add(denominator * secondDenominator);
             }
             else
             {
                 denominator = Random.Range(2, 11);
                 numerator = Random.Range(1, denominator);
 
-                d2 = Random.Range(2, 11);
-                d1 = Random.Range(1, d2);
+                secondDenominator = Random.Range(2, 11);
+                secondNumerator = Random.Range(1, secondDenominator);
             
-                matchedDenominators.Add(numerator * d1);
+                matchedDenominators.Add(numerator * secondNumerator);
             }
             
             qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = questions[q].Replace("FRAC1", numerator.ToString() + "/" + denominator.ToString());
-            qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("FRAC2", d1.ToString() + "/" + d2.ToString());
+            qm.transform.GetChild(0).GetComponent<TextMeshPro>().text = qm.transform.GetChild(0).GetComponent<TextMeshPro>().text.Replace("FRAC2", secondNumerator.ToString() + "/" + secondDenominator.ToString());
 
             
-            MakeGrid(numerator, d1, denominator, d2, qm.transform.GetChild(13).gameObject);
+            MakeGrid(numerator, secondNumerator, denominator, secondDenominator, qm.transform.GetChild(13).gameObject);
             
-            numerator *= d1;
-            denominator *= d2;
+            numerator *= secondNumerator;
+            denominator *= secondDenominator;
             
             correctValue = numerator;
             
@@ -527,18 +523,18 @@ public class G3Stage1Settings : GenericGetText
         }
     }
 
-    private void ShowBags(int num)
+    private void ShowBags(int bagCount)
     {
-        if (num > 10)
+        if (bagCount > 10)
         {
             bags.transform.GetChild(10).gameObject.SetActive(true);
             bags.transform.GetChild(10).GetChild(1).GetComponent<TextMeshPro>().text = "1";
             bags.transform.GetChild(10).GetChild(2).GetComponent<TextMeshPro>().text = denominator.ToString();
-            bags.transform.GetChild(10).GetChild(3).GetComponent<TextMeshPro>().text = "X " + num;
+            bags.transform.GetChild(10).GetChild(3).GetComponent<TextMeshPro>().text = "X " + bagCount;
         }
         else
         {
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < bagCount; i++)
             {
                 bags.transform.GetChild(i).gameObject.SetActive(true);
                 bags.transform.GetChild(i).GetChild(2).GetComponent<TextMeshPro>().text = denominator.ToString();

@@ -315,17 +315,17 @@ public class Game4Settings : GenericGetText
     }
     void Run() //only run when no track has been built on a trap square
     {
-        bool b = false;
+        bool trackOnTrap = false;
         for(int i = 0; i < gridGO.transform.childCount; i++)
         {
             if (gridGO.transform.GetChild(i).GetComponent<Game4Grid>().isTrack && gridGO.transform.GetChild(i).GetComponent<Game4Grid>().sandTrap)
             {
                 //dont run
-                b = true;
+                trackOnTrap = true;
                 break;
             }
         }
-        if(!b)
+        if(!trackOnTrap)
         {
             runButton.SetActive(false);
             StartCoroutine(MoveScreenBack());

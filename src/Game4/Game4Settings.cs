@@ -153,7 +153,7 @@ public class Game4Settings : GenericGetText
             keypad.transform.GetChild(13).gameObject.SetActive(true);
             answerBox = keypad.transform.GetChild(13).GetChild(0).GetComponent<TextMeshPro>();
             answerBox.text = "?";
-            float div = ((float)denom / (float)numerator);
+            float div = ((float)denom / numerator);
             if ((numerator % addDenom) == 0)
             {
                 numerator = numerator / addDenom;
@@ -193,7 +193,7 @@ public class Game4Settings : GenericGetText
             railTrack.transform.localScale = new Vector3(2 / (float)numerator, 1, 1);
             railTrack.transform.GetChild(1).GetComponent<TEXDraw3D>().text = (@"\frac{" + inNum.ToString() + "}{" + denom.ToString() + "}");
             railTrack.transform.GetChild(1).transform.localScale = new Vector3((float)numerator/2, 1, 1);
-            railTrack.transform.GetComponent<Game4TrackDrag>().wireValue = (1.0f / (float)numerator);
+            railTrack.transform.GetComponent<Game4TrackDrag>().wireValue = (1.0f / numerator);
             
 
 
@@ -240,10 +240,10 @@ public class Game4Settings : GenericGetText
             
             int.TryParse(quests[index].answers[4].Split('/')[0], out inNumerator); //intnum
             int.TryParse(quests[index].answers[4].Split('/')[1], out inDenom); //denom
-            railTrack.transform.localScale = new Vector3(2 / (float)totalHeight, 1, 1);
+            railTrack.transform.localScale = new Vector3(2 / totalHeight, 1, 1);
             railTrack.transform.GetChild(1).GetComponent<TEXDraw3D>().text = (@"\frac{" + inNumerator.ToString() + "}{" + inDenom.ToString() + "}");
-            railTrack.transform.GetChild(1).transform.localScale = new Vector3((float)totalHeight/2, 1, 1);
-            railTrack.transform.GetComponent<Game4TrackDrag>().wireValue = (1.0f / (float)totalHeight);
+            railTrack.transform.GetChild(1).transform.localScale = new Vector3(totalHeight/2, 1, 1);
+            railTrack.transform.GetComponent<Game4TrackDrag>().wireValue = (1.0f / totalHeight);
            
         }
     }

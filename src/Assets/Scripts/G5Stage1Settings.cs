@@ -40,7 +40,7 @@ public class G5Stage1Settings : GenericGetText
 	public GameObject dial;
 
 	public GameObject conversionButtons;
-	private int anz;
+	private int scoopsNeeded;
 	private int conv;
 	private string measurementType;
 
@@ -230,7 +230,7 @@ public class G5Stage1Settings : GenericGetText
 			conversionButtons.SetActive(true);
 
 			conv = 0;
-			anz = 0;
+			scoopsNeeded = 0;
 			for (int i = 0; i < 10; i++)
 			{
 				convAnswers[i] = string.Empty;
@@ -250,14 +250,14 @@ public class G5Stage1Settings : GenericGetText
 
 			string q = recipes[recipeNO].questionType[recipeStep][0];
 			q = q.Replace("CONVERSION", string.Empty);
-			int.TryParse(q, out anz);
+			int.TryParse(q, out scoopsNeeded);
 
 			if (ans[0] != "0")
 			{
-				anz++;
+				scoopsNeeded++;
 			}
 
-			if (conv == anz)
+			if (conv == scoopsNeeded)
 			{
 				correct = true;
 			}
@@ -384,7 +384,7 @@ public class G5Stage1Settings : GenericGetText
 
 			conversionButtons.transform.GetChild(0).GetComponent<TextMeshPro>().text = conv + " " + measurementType;
 
-			if (conv == anz)
+			if (conv == scoopsNeeded)
 			{
 				correct = true;
 			}
@@ -405,7 +405,7 @@ public class G5Stage1Settings : GenericGetText
 
 			conversionButtons.transform.GetChild(0).GetComponent<TextMeshPro>().text = conv + " " + measurementType;
 
-			if (conv == anz)
+			if (conv == scoopsNeeded)
 			{
 				correct = true;
 			}

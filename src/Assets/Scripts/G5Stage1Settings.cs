@@ -132,16 +132,15 @@ public class G5Stage1Settings : GenericGetText
 			{
 				if (recipes[recipeNO].questionType[i][0] == "CONVERSION")
 				{
-					string[] t;
+					string[] amounts;
 
-					t = recipes[recipeNO].questionType[i][1].Split(',');
+					amounts = recipes[recipeNO].questionType[i][1].Split(',');
 
-					int z = Random.Range(1, t.Length);
+					int amountIndex = Random.Range(1, amounts.Length);
 
-					recipes[recipeNO].questionType[i][0] += z;
-					string t2 = t[z];
+					recipes[recipeNO].questionType[i][0] += amountIndex;
 
-					recipes[recipeNO].questionText[i] = recipes[recipeNO].questionText[i].Replace("XX", t2);
+					recipes[recipeNO].questionText[i] = recipes[recipeNO].questionText[i].Replace("XX", amounts[amountIndex]);
 				}
 			}
 

@@ -187,41 +187,41 @@ public class G5Stage1Settings : GenericGetText
 			knobCanBeTwisted = true;
 			knobButtons.SetActive(true);
 
-			List<int> iList = new List<int>();
+			List<int> buttonsLeft = new List<int>();
 
-			iList.Add(0);
-			iList.Add(1);
-			iList.Add(2);
+			buttonsLeft.Add(0);
+			buttonsLeft.Add(1);
+			buttonsLeft.Add(2);
 
 			for (int i = 0; i < 3; i++)
 			{
-				int r = Random.Range(0, iList.Count);
+				int r = Random.Range(0, buttonsLeft.Count);
 
-				int newR = iList[r];
+				int button = buttonsLeft[r];
 
 				if (recipes[recipeNO].questionType[recipeStep][i + 1].Contains("/"))
 				{
-					knobButtons.transform.GetChild(newR).transform.GetChild(1).gameObject.SetActive(true);
+					knobButtons.transform.GetChild(button).transform.GetChild(1).gameObject.SetActive(true);
 
 					string[] fracAns = recipes[recipeNO].questionType[recipeStep][i + 1].Split('/');
-					knobButtons.transform.GetChild(newR).transform.GetChild(1).transform.GetChild(0).GetComponent<TextMeshPro>().text = fracAns[0];
-					knobButtons.transform.GetChild(newR).transform.GetChild(1).transform.GetChild(1).GetComponent<TextMeshPro>().text = fracAns[1];
+					knobButtons.transform.GetChild(button).transform.GetChild(1).transform.GetChild(0).GetComponent<TextMeshPro>().text = fracAns[0];
+					knobButtons.transform.GetChild(button).transform.GetChild(1).transform.GetChild(1).GetComponent<TextMeshPro>().text = fracAns[1];
 				}
 				else
 				{
-					knobButtons.transform.GetChild(newR).transform.GetChild(0).GetComponent<TextMeshPro>().text = recipes[recipeNO].questionType[recipeStep][i + 1];
+					knobButtons.transform.GetChild(button).transform.GetChild(0).GetComponent<TextMeshPro>().text = recipes[recipeNO].questionType[recipeStep][i + 1];
 				}
 
 				if (i == 0)
 				{
-					knobButtons.transform.GetChild(newR).GetComponent<GenericMenus>().values[0] = "Correct";
+					knobButtons.transform.GetChild(button).GetComponent<GenericMenus>().values[0] = "Correct";
 				}
 				else
 				{
-					knobButtons.transform.GetChild(newR).GetComponent<GenericMenus>().values[0] = string.Empty;
+					knobButtons.transform.GetChild(button).GetComponent<GenericMenus>().values[0] = string.Empty;
 				}
 
-				iList.RemoveAt(r);
+				buttonsLeft.RemoveAt(r);
 			}
 		}
 		else if (recipes[recipeNO].questionType[recipeStep][0].Contains("CONVERSION"))

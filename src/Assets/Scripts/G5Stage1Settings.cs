@@ -240,18 +240,18 @@ public class G5Stage1Settings : GenericGetText
 				conversionButtons.transform.GetChild(4).GetChild(1).GetChild(i).GetComponent<TEXDraw3D>().text = string.Empty;
 			}
 
-			string[] ans;
-			string[] ans2;
+			string[] amounts;
+			string[] scoopLabels;
 
-			ans = recipes[recipeNO].questionType[recipeStep][1].Split(',');
+			amounts = recipes[recipeNO].questionType[recipeStep][1].Split(',');
 
-			ans2 = recipes[recipeNO].questionType[recipeStep][4].Split(',');
+			scoopLabels = recipes[recipeNO].questionType[recipeStep][4].Split(',');
 
-			string q = recipes[recipeNO].questionType[recipeStep][0];
-			q = q.Replace("CONVERSION", string.Empty);
-			int.TryParse(q, out scoopsNeeded);
+			string amountIndex = recipes[recipeNO].questionType[recipeStep][0];
+			amountIndex = amountIndex.Replace("CONVERSION", string.Empty);
+			int.TryParse(amountIndex, out scoopsNeeded);
 
-			if (ans[0] != "0")
+			if (amounts[0] != "0")
 			{
 				scoopsNeeded++;
 			}
@@ -265,11 +265,11 @@ public class G5Stage1Settings : GenericGetText
 				correct = false;
 			}
 
-			for (int i = 0; i < ans2.Length; i++)
+			for (int i = 0; i < scoopLabels.Length; i++)
 			{
-				if (ans2[i].Contains("/"))
+				if (scoopLabels[i].Contains("/"))
 				{
-					string[] frac = ans2[i].Split('/');
+					string[] frac = scoopLabels[i].Split('/');
 
 					string answer = @"\frac{" + frac[0] + "}{" + frac[1] + "}";
 
@@ -277,7 +277,7 @@ public class G5Stage1Settings : GenericGetText
 				}
 				else
 				{
-					conversionButtons.transform.GetChild(4).GetChild(1).GetChild(i).GetComponent<TEXDraw3D>().text = ans2[i];
+					conversionButtons.transform.GetChild(4).GetChild(1).GetChild(i).GetComponent<TEXDraw3D>().text = scoopLabels[i];
 				}
 			}
 

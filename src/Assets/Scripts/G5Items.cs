@@ -11,7 +11,7 @@ public class G5Items : MonoBehaviour
 	public bool cauldron;
 	public bool vial;
 
-	private GameObject cauldronGO;
+	private GameObject touchedVial;
 	public GameObject spawnItem;
 	public Vector3 spawnPos;
 
@@ -48,7 +48,7 @@ public class G5Items : MonoBehaviour
 			settings.CheckItem(gameObject.name);
 		}
 
-		if (cauldron && cauldronGO != null)
+		if (cauldron && touchedVial != null)
 		{
 			settings.CompletePotion();
 		}
@@ -105,7 +105,7 @@ public class G5Items : MonoBehaviour
 		{
 			if (cauldron && other.GetComponent<G5Items>() != null && other.GetComponent<G5Items>().vial)
 			{
-				cauldronGO = other.gameObject;
+				touchedVial = other.gameObject;
 			}
 		}
 	}
@@ -116,7 +116,7 @@ public class G5Items : MonoBehaviour
 		{
 			if (cauldron && other.GetComponent<G5Items>() != null && other.GetComponent<G5Items>().vial)
 			{
-				cauldronGO = null;
+				touchedVial = null;
 			}
 		}
 	}

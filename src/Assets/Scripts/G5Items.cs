@@ -80,21 +80,21 @@ public class G5Items : MonoBehaviour
 	{
 		if (cauldron)
 		{
-			float screenX = cam.ScreenToWorldPoint(gameObject.transform.position).x;
-			float screenY = cam.ScreenToWorldPoint(gameObject.transform.position).y;
+			float worldX = cam.ScreenToWorldPoint(gameObject.transform.position).x;
+			float worldY = cam.ScreenToWorldPoint(gameObject.transform.position).y;
 
 			if (Input.touchCount > 0)
 			{
-				screenX = cam.ScreenToWorldPoint(Input.GetTouch(0).position).x;
-				screenY = cam.ScreenToWorldPoint(Input.GetTouch(0).position).y;
+				worldX = cam.ScreenToWorldPoint(Input.GetTouch(0).position).x;
+				worldY = cam.ScreenToWorldPoint(Input.GetTouch(0).position).y;
 			}
 			else
 			{
-				screenX = cam.ScreenToWorldPoint(Input.mousePosition).x;
-				screenY = cam.ScreenToWorldPoint(Input.mousePosition).y;
+				worldX = cam.ScreenToWorldPoint(Input.mousePosition).x;
+				worldY = cam.ScreenToWorldPoint(Input.mousePosition).y;
 			}
 
-			Vector3 temp = new Vector3(screenX, screenY, transform.position.z - offset.z);
+			Vector3 temp = new Vector3(worldX, worldY, transform.position.z - offset.z);
 			transform.position = temp + offset;
 		}
 	}

@@ -94,8 +94,7 @@ public class G5Items : MonoBehaviour
 				worldY = cam.ScreenToWorldPoint(Input.mousePosition).y;
 			}
 
-			Vector3 temp = new Vector3(worldX, worldY, transform.position.z - offset.z);
-			transform.position = temp + offset;
+			transform.position = new Vector3(worldX, worldY, transform.position.z - offset.z) + offset;
 		}
 	}
 

@@ -11,7 +11,7 @@ public class G5Items : MonoBehaviour
 	public bool cauldron;
 	public bool vial;
 
-	private GameObject cauldronGO;
+	private GameObject touchedVial;
 	public GameObject spawnItem;
 	public Vector3 spawnPos;
 
@@ -48,7 +48,7 @@ public class G5Items : MonoBehaviour
 			settings.CheckItem(gameObject.name);
 		}
 
-		if (cauldron && cauldronGO != null)
+		if (cauldron && touchedVial != null)
 		{
 			settings.CompletePotion();
 		}
@@ -80,22 +80,21 @@ public class G5Items : MonoBehaviour
 	{
 		if (cauldron)
 		{
-			float screenX = cam.ScreenToWorldPoint(gameObject.transform.position).x;
-			float screenY = cam.ScreenToWorldPoint(gameObject.transform.position).y;
+			float worldX = cam.ScreenToWorldPoint(gameObject.transform.position).x;
+			float worldY = cam.ScreenToWorldPoint(gameObject.transform.position).y;
 
 			if (Input.touchCount > 0)
 			{
-				screenX = cam.ScreenToWorldPoint(Input.GetTouch(0).position).x;
-				screenY = cam.ScreenToWorldPoint(Input.GetTouch(0).position).y;
+				worldX = cam.ScreenToWorldPoint(Input.GetTouch(0).position).x;
+				worldY = cam.ScreenToWorldPoint(Input.GetTouch(0).position).y;
 			}
 			else
 			{
-				screenX = cam.ScreenToWorldPoint(Input.mousePosition).x;
-				screenY = cam.ScreenToWorldPoint(Input.mousePosition).y;
+				worldX = cam.ScreenToWorldPoint(Input.mousePosition).x;
+				worldY = cam.ScreenToWorldPoint(Input.mousePosition).y;
 			}
 
-			Vector3 temp = new Vector3(screenX, screenY, transform.position.z - offset.z);
-			transform.position = temp + offset;
+			transform.position = new Vector3(worldX, worldY, transform.position.z - offset.z) + offset;
 		}
 	}
 
@@ -105,7 +104,7 @@ public class G5Items : MonoBehaviour
 		{
 			if (cauldron && other.GetComponent<G5Items>() != null && other.GetComponent<G5Items>().vial)
 			{
-				cauldronGO = other.gameObject;
+				touchedVial = other.gameObject;
 			}
 		}
 	}
@@ -116,7 +115,7 @@ public class G5Items : MonoBehaviour
 		{
 			if (cauldron && other.GetComponent<G5Items>() != null && other.GetComponent<G5Items>().vial)
 			{
-				cauldronGO = null;
+				touchedVial = null;
 			}
 		}
 	}

@@ -40,7 +40,7 @@ public class G5Stage1Settings : GenericGetText
 	public GameObject dial;
 
 	public GameObject conversionButtons;
-	private int anz;
+	private int scoopsNeeded;
 	private int conv;
 	private string measurementType;
 
@@ -132,16 +132,15 @@ public class G5Stage1Settings : GenericGetText
 			{
 				if (recipes[recipeNO].questionType[i][0] == "CONVERSION")
 				{
-					string[] t;
+					string[] amounts;
 
-					t = recipes[recipeNO].questionType[i][1].Split(',');
+					amounts = recipes[recipeNO].questionType[i][1].Split(',');
 
-					int z = Random.Range(1, t.Length);
+					int amountIndex = Random.Range(1, amounts.Length);
 
-					recipes[recipeNO].questionType[i][0] += z;
-					string t2 = t[z];
+					recipes[recipeNO].questionType[i][0] += amountIndex;
 
-					recipes[recipeNO].questionText[i] = recipes[recipeNO].questionText[i].Replace("XX", t2);
+					recipes[recipeNO].questionText[i] = recipes[recipeNO].questionText[i].Replace("XX", amounts[amountIndex]);
 				}
 			}
 
@@ -188,41 +187,41 @@ public class G5Stage1Settings : GenericGetText
 			knobCanBeTwisted = true;
 			knobButtons.SetActive(true);
 
-			List<int> iList = new List<int>();
+			List<int> buttonsLeft = new List<int>();
 
-			iList.Add(0);
-			iList.Add(1);
-			iList.Add(2);
+			buttonsLeft.Add(0);
+			buttonsLeft.Add(1);
+			buttonsLeft.Add(2);
 
 			for (int i = 0; i < 3; i++)
 			{
-				int r = Random.Range(0, iList.Count);
+				int r = Random.Range(0, buttonsLeft.Count);
 
-				int newR = iList[r];
+				int button = buttonsLeft[r];
 
 				if (recipes[recipeNO].questionType[recipeStep][i + 1].Contains("/"))
 				{
-					knobButtons.transform.GetChild(newR).transform.GetChild(1).gameObject.SetActive(true);
+					knobButtons.transform.GetChild(button).transform.GetChild(1).gameObject.SetActive(true);
 
 					string[] fracAns = recipes[recipeNO].questionType[recipeStep][i + 1].Split('/');
-					knobButtons.transform.GetChild(newR).transform.GetChild(1).transform.GetChild(0).GetComponent<TextMeshPro>().text = fracAns[0];
-					knobButtons.transform.GetChild(newR).transform.GetChild(1).transform.GetChild(1).GetComponent<TextMeshPro>().text = fracAns[1];
+					knobButtons.transform.GetChild(button).transform.GetChild(1).transform.GetChild(0).GetComponent<TextMeshPro>().text = fracAns[0];
+					knobButtons.transform.GetChild(button).transform.GetChild(1).transform.GetChild(1).GetComponent<TextMeshPro>().text = fracAns[1];
 				}
 				else
 				{
-					knobButtons.transform.GetChild(newR).transform.GetChild(0).GetComponent<TextMeshPro>().text = recipes[recipeNO].questionType[recipeStep][i + 1];
+					knobButtons.transform.GetChild(button).transform.GetChild(0).GetComponent<TextMeshPro>().text = recipes[recipeNO].questionType[recipeStep][i + 1];
 				}
 
 				if (i == 0)
 				{
-					knobButtons.transform.GetChild(newR).GetComponent<GenericMenus>().values[0] = "Correct";
+					knobButtons.transform.GetChild(button).GetComponent<GenericMenus>().values[0] = "Correct";
 				}
 				else
 				{
-					knobButtons.transform.GetChild(newR).GetComponent<GenericMenus>().values[0] = string.Empty;
+					knobButtons.transform.GetChild(button).GetComponent<GenericMenus>().values[0] = string.Empty;
 				}
 
-				iList.RemoveAt(r);
+				buttonsLeft.RemoveAt(r);
 			}
 		}
 		else if (recipes[recipeNO].questionType[recipeStep][0].Contains("CONVERSION"))
@@ -230,7 +229,7 @@ public class G5Stage1Settings : GenericGetText
 			conversionButtons.SetActive(true);
 
 			conv = 0;
-			anz = 0;
+			scoopsNeeded = 0;
 			for (int i = 0; i < 10; i++)
 			{
 				convAnswers[i] = string.Empty;
@@ -241,23 +240,23 @@ public class G5Stage1Settings : GenericGetText
 				conversionButtons.transform.GetChild(4).GetChild(1).GetChild(i).GetComponent<TEXDraw3D>().text = string.Empty;
 			}
 
-			string[] ans;
-			string[] ans2;
+			string[] amounts;
+			string[] scoopLabels;
 
-			ans = recipes[recipeNO].questionType[recipeStep][1].Split(',');
+			amounts = recipes[recipeNO].questionType[recipeStep][1].Split(',');
 
-			ans2 = recipes[recipeNO].questionType[recipeStep][4].Split(',');
+			scoopLabels = recipes[recipeNO].questionType[recipeStep][4].Split(',');
 
-			string q = recipes[recipeNO].questionType[recipeStep][0];
-			q = q.Replace("CONVERSION", string.Empty);
-			int.TryParse(q, out anz);
+			string amountIndex = recipes[recipeNO].questionType[recipeStep][0];
+			amountIndex = amountIndex.Replace("CONVERSION", string.Empty);
+			int.TryParse(amountIndex, out scoopsNeeded);
 
-			if (ans[0] != "0")
+			if (amounts[0] != "0")
 			{
-				anz++;
+				scoopsNeeded++;
 			}
 
-			if (conv == anz)
+			if (conv == scoopsNeeded)
 			{
 				correct = true;
 			}
@@ -266,11 +265,11 @@ public class G5Stage1Settings : GenericGetText
 				correct = false;
 			}
 
-			for (int i = 0; i < ans2.Length; i++)
+			for (int i = 0; i < scoopLabels.Length; i++)
 			{
-				if (ans2[i].Contains("/"))
+				if (scoopLabels[i].Contains("/"))
 				{
-					string[] frac = ans2[i].Split('/');
+					string[] frac = scoopLabels[i].Split('/');
 
 					string answer = @"\frac{" + frac[0] + "}{" + frac[1] + "}";
 
@@ -278,7 +277,7 @@ public class G5Stage1Settings : GenericGetText
 				}
 				else
 				{
-					conversionButtons.transform.GetChild(4).GetChild(1).GetChild(i).GetComponent<TEXDraw3D>().text = ans2[i];
+					conversionButtons.transform.GetChild(4).GetChild(1).GetChild(i).GetComponent<TEXDraw3D>().text = scoopLabels[i];
 				}
 			}
 
@@ -384,7 +383,7 @@ public class G5Stage1Settings : GenericGetText
 
 			conversionButtons.transform.GetChild(0).GetComponent<TextMeshPro>().text = conv + " " + measurementType;
 
-			if (conv == anz)
+			if (conv == scoopsNeeded)
 			{
 				correct = true;
 			}
@@ -405,7 +404,7 @@ public class G5Stage1Settings : GenericGetText
 
 			conversionButtons.transform.GetChild(0).GetComponent<TextMeshPro>().text = conv + " " + measurementType;
 
-			if (conv == anz)
+			if (conv == scoopsNeeded)
 			{
 				correct = true;
 			}

@@ -332,13 +332,10 @@ public class Level6GameSettings : GenericGetText {
 
     //use a separate function just in case we want to add something to these functions in the future
     public int GridPosToBlockType(Vector2 pos) {
-        int block;
-        block = map[(int)pos.y, (int)pos.x];
-        return block;
+        return map[(int)pos.y, (int)pos.x];
     }
     public GameObject GridPosToGO(Vector2 pos) {
-        GameObject toReturn = mapGO[(int)pos.y, (int)pos.x];
-        return toReturn;
+        return mapGO[(int)pos.y, (int)pos.x];
     }
 
     public void SetValue(Vector2 pos, int newValue) {

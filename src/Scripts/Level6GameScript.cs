@@ -502,8 +502,8 @@ public class Level6GameSettings : GenericGetText {
             if (walkSpeed < 4)
                 walkSpeed++;
             SetValue(roboGridPos, 0);
-            GameObject grr = Instantiate(textPopUp, new Vector3(0, 0, -2), Quaternion.identity);
-            grr.GetComponent<TextMeshPro>().text = "Speed Boost!";
+            GameObject popUp = Instantiate(textPopUp, new Vector3(0, 0, -2), Quaternion.identity);
+            popUp.GetComponent<TextMeshPro>().text = "Speed Boost!";
         }
         if (stoodOn == 5)//blast radius boost
         {
@@ -511,8 +511,8 @@ public class Level6GameSettings : GenericGetText {
             if (blastRadius < 3)
                 blastRadius++;
             SetValue(roboGridPos, 0);
-            GameObject grr = Instantiate(textPopUp, new Vector3(0, 0, -2), Quaternion.identity);
-            grr.GetComponent<TextMeshPro>().text = "Bigger Explosions!";
+            GameObject popUp = Instantiate(textPopUp, new Vector3(0, 0, -2), Quaternion.identity);
+            popUp.GetComponent<TextMeshPro>().text = "Bigger Explosions!";
         }
 
         running = false;
@@ -618,9 +618,9 @@ public class Level6GameSettings : GenericGetText {
 
     public bool DamageTile(Vector2 pos, int what, string currentBombVal, int exploColour, int questionNo) {
         bool wasWall = false;
-        GameObject haha = Instantiate(explosions, bottomLeft + new Vector3(pos.x * distanceBetween, pos.y * distanceBetween, -0.1f), Quaternion.identity);
-        haha.GetComponent<SpriteRenderer>().color = exploColors[exploColour];
-        Destroy(haha, 0.5f);
+        GameObject explosion = Instantiate(explosions, bottomLeft + new Vector3(pos.x * distanceBetween, pos.y * distanceBetween, -0.1f), Quaternion.identity);
+        explosion.GetComponent<SpriteRenderer>().color = exploColors[exploColour];
+        Destroy(explosion, 0.5f);
         if (pos == roboGridPos)
         {
             TakeDamage(1);
@@ -752,8 +752,8 @@ public class Level6GameSettings : GenericGetText {
             }
         }
 
-        GameObject hm = Instantiate(textPopUp, new Vector3(0, 0, -4), Quaternion.identity);
-        hm.GetComponent<TextMeshPro>().text = "LEVEL COMPLETE!";
+        GameObject popUp = Instantiate(textPopUp, new Vector3(0, 0, -4), Quaternion.identity);
+        popUp.GetComponent<TextMeshPro>().text = "LEVEL COMPLETE!";
         if (script != null) {
             StartCoroutine(NS());
         }

@@ -92,9 +92,9 @@ public class Level6GameSettings : GenericGetText {
     // Start is called before the first frame update
     public override void Start() {
         base.Start();
-        GameObject temp = GameObject.Find("NotificationCam");
-        if (temp != null) {
-            script = temp.GetComponent<GameScript>();
+        GameObject notificationCam = GameObject.Find("NotificationCam");
+        if (notificationCam != null) {
+            script = notificationCam.GetComponent<GameScript>();
             script.NextStep();
             stage = -1;
         }
@@ -359,8 +359,7 @@ public class Level6GameSettings : GenericGetText {
                 }
                 else {
                     if (movingTo == 2) {
-                        GameObject temp = GridPosToGO(new Vector2(roboGridPos.x, roboGridPos.y + 1));
-                        ShowQuestionStuff(temp);
+                        ShowQuestionStuff(GridPosToGO(new Vector2(roboGridPos.x, roboGridPos.y + 1)));
                         robot.transform.eulerAngles = new Vector3(0, 0, 180);
                         robot.GetComponent<Animator>().Play("RiverIdle");
                     }
@@ -387,8 +386,7 @@ public class Level6GameSettings : GenericGetText {
                 }
                 else {
                     if (movingTo == 2) {
-                        GameObject temp = GridPosToGO(new Vector2(roboGridPos.x, roboGridPos.y - 1));
-                        ShowQuestionStuff(temp);
+                        ShowQuestionStuff(GridPosToGO(new Vector2(roboGridPos.x, roboGridPos.y - 1)));
                         robot.transform.eulerAngles = new Vector3(0, 0, 0);
                         robot.GetComponent<Animator>().Play("RiverIdle");
                     }
@@ -415,8 +413,7 @@ public class Level6GameSettings : GenericGetText {
                 }
                 else {
                     if (movingTo == 2) {
-                        GameObject temp = GridPosToGO(new Vector2(roboGridPos.x - 1, roboGridPos.y));
-                        ShowQuestionStuff(temp);
+                        ShowQuestionStuff(GridPosToGO(new Vector2(roboGridPos.x - 1, roboGridPos.y)));
                         robot.transform.eulerAngles = new Vector3(0, 0, 270);
                         robot.GetComponent<Animator>().Play("RiverIdle");
                     }
@@ -443,8 +440,7 @@ public class Level6GameSettings : GenericGetText {
                 }
                 else {
                     if (movingTo == 2) {
-                        GameObject temp = GridPosToGO(new Vector2(roboGridPos.x + 1, roboGridPos.y));
-                        ShowQuestionStuff(temp);
+                        ShowQuestionStuff(GridPosToGO(new Vector2(roboGridPos.x + 1, roboGridPos.y)));
                         robot.transform.eulerAngles = new Vector3(0, 0, 90);
                         robot.GetComponent<Animator>().Play("RiverIdle");
                     }
@@ -743,12 +739,12 @@ public class Level6GameSettings : GenericGetText {
     //Player has won the game, transition time!
     #region EndGame
     public void EndGame() {
-        GameObject temp = GameObject.Find("NotificationCam");
-        if (temp != null) {
-            GameObject temp2 = GameObject.Find("Save Object");
-            if (temp2 != null) {
-                temp2.GetComponent<FramingSave>().topics = answeredTopics;
-                temp2.GetComponent<FramingSave>().DoSave();
+        GameObject notificationCam = GameObject.Find("NotificationCam");
+        if (notificationCam != null) {
+            GameObject saveObject = GameObject.Find("Save Object");
+            if (saveObject != null) {
+                saveObject.GetComponent<FramingSave>().topics = answeredTopics;
+                saveObject.GetComponent<FramingSave>().DoSave();
             }
         }
 
@@ -807,18 +803,18 @@ public class Level6GameSettings : GenericGetText {
             if (helpMenu.transform.GetChild(2).GetChild(i).name.Contains("Page"))
                 helpMenu.transform.GetChild(2).GetChild(i).gameObject.SetActive(false);
         }
-        GameObject temp = GameObject.Find("NotificationCam");
-        if (temp != null)
-            temp.transform.GetChild(1).gameObject.SetActive(true);
+        GameObject notificationCam = GameObject.Find("NotificationCam");
+        if (notificationCam != null)
+            notificationCam.transform.GetChild(1).gameObject.SetActive(true);
         Time.timeScale = 1;
     }
 
     private void OpenHelp() {
         helpMenu.SetActive(true);
         helpMenu.transform.GetChild(2).GetChild(1).gameObject.SetActive(true);
-        GameObject temp = GameObject.Find("NotificationCam");
-        if (temp != null)
-            temp.transform.GetChild(1).gameObject.SetActive(false);
+        GameObject notificationCam = GameObject.Find("NotificationCam");
+        if (notificationCam != null)
+            notificationCam.transform.GetChild(1).gameObject.SetActive(false);
         Time.timeScale = 0;
     }
 

@@ -524,8 +524,8 @@ public class Level6GameSettings : GenericGetText {
 
             int col = 0;
             int.TryParse(info[1], out col);
-            int questionNo = 0;
-            int.TryParse(info[2], out questionNo);
+            int questionType = 0;
+            int.TryParse(info[2], out questionType);
             mapGO[(int)roboGridPos.y, (int)roboGridPos.x] = Instantiate(bomb[col], bottomLeft + new Vector3(roboGridPos.x * distanceBetween, roboGridPos.y * distanceBetween, -0.1f), Quaternion.identity);
 
             int oldVal = GridPosToBlockType(roboGridPos);
@@ -534,7 +534,7 @@ public class Level6GameSettings : GenericGetText {
             GameObject runAway = Instantiate(textPopUp, new Vector3(0, 0, -2), Quaternion.identity);
             runAway.GetComponent<TextMeshPro>().text = "Run Away!";
             Destroy(runAway, 2);
-            StartCoroutine(Explode(mapGO[(int)roboGridPos.y, (int)roboGridPos.x], oldVal, currentBombVal, rp, col, questionNo));
+            StartCoroutine(Explode(mapGO[(int)roboGridPos.y, (int)roboGridPos.x], oldVal, currentBombVal, rp, col, questionType));
         }
     }
 
@@ -563,13 +563,13 @@ public class Level6GameSettings : GenericGetText {
     }
 
 
-    private IEnumerator Explode(GameObject bomb, int oldValue, string currentBombVal, Vector2 bombPos, int col, int questionNo) {
+    private IEnumerator Explode(GameObject bomb, int oldValue, string currentBombVal, Vector2 bombPos, int col, int questionType) {
         bool anyCorrect = false;
         yield return new WaitForSeconds(3);
         Destroy(bomb);
         
         SetValue(bombPos,oldValue);
-        if(DamageTile(bombPos, 0, currentBombVal, col, questionNo)) {
+        if(DamageTile(bombPos, 0, currentBombVal, col, questionType)) {
             anyCorrect = true;
         }
 
@@ -583,12 +583,12 @@ public class Level6GameSettings : GenericGetText {
 
                 for (int k = 0; k < newPos.Length; k++) {
                         if (newPos[k].x >= 0 && newPos[k].x < width && newPos[k].y >= 0 && newPos[k].y < height) {
-                            int bt = GridPosToBlockType(newPos[k]);
-                            if (directions[k] == false && bt != 1) {
-                                if (DamageTile(newPos[k], bt, currentBombVal, col, questionNo)) {
+                            int blockType = GridPosToBlockType(newPos[k]);
+                            if (directions[k] == false && blockType != 1) {
+                                if (DamageTile(newPos[k], blockType, currentBombVal, col, questionType)) {
                                     anyCorrect = true;
                                 }
-                                switch (bt) {
+                                switch (blockType) {
                                     case 0: break;
                                     case 2://wooden wall
                                         break;
@@ -612,7 +612,7 @@ public class Level6GameSettings : GenericGetText {
         }
     }
 
-    public bool DamageTile(Vector2 pos, int what, string currentBombVal, int exploColour, int questionNo) {
+    public bool DamageTile(Vector2 pos, int blockType, string currentBombVal, int exploColour, int questionType) {
         bool wasWall = false;
         GameObject explosion = Instantiate(explosions, bottomLeft + new Vector3(pos.x * distanceBetween, pos.y * distanceBetween, -0.1f), Quaternion.identity);
         explosion.GetComponent<SpriteRenderer>().color = exploColors[exploColour];
@@ -621,16 +621,16 @@ public class Level6GameSettings : GenericGetText {
         {
             TakeDamage(1);
         }
-        if (what == 2)//wooden wall
+        if (blockType == 2)//wooden wall
         {
-            if (currentBombVal == "correct" && questionNo == GridPosToGO(pos).GetComponent<Level6Question>().questionType) {
+            if (currentBombVal == "correct" && questionType == GridPosToGO(pos).GetComponent<Level6Question>().questionType) {
                 wasWall = true;
                 print("break wall:" + GridPosToGO(pos));
                 numCorrect++;
                 SortAnsweredTopics(topicKey, true, timer);
                 GridPosToGO(pos).GetComponent<Level6Question>().DamageWall();
             }
-            else if (currentBombVal != "correct" && questionNo == GridPosToGO(pos).GetComponent<Level6Question>().questionType) {
+            else if (currentBombVal != "correct" && questionType == GridPosToGO(pos).GetComponent<Level6Question>().questionType) {
                 numIncorrect++;
                 SortAnsweredTopics(topicKey, false, timer);
             }

@@ -454,32 +454,32 @@ public class Level6GameSettings : GenericGetText {
         }
     }
 
-    private IEnumerator MoveRobot(Vector3 newPos) {
+    private IEnumerator MoveRobot(Vector3 offset) {
         if (running)
             yield return null;
         running = true;
         Vector3 startPos = robot.transform.position;
-        Vector3 endPos = startPos + newPos;
+        Vector3 endPos = startPos + offset;
 
         Vector3 camStart = mapCam.transform.position;
         Vector3 camEnd = camStart;
         HideQuestionStuff();
-        if (newPos.x == 4) {
+        if (offset.x == 4) {
             if (startPos.x - camStart.x >= 6 && !(camStart.x >= camLimits.x + camLimits.width))
-                camEnd = camStart + newPos;
+                camEnd = camStart + offset;
         }
-        else if (newPos.x == -4) {
+        else if (offset.x == -4) {
             if (camStart.x - startPos.x >= 6 && !(camStart.x <= camLimits.x))
-                camEnd = camStart + newPos;
+                camEnd = camStart + offset;
         }
         else
-            camEnd = camStart + newPos;
+            camEnd = camStart + offset;
         tutorial.ChangeStage(1);
         robot.GetComponent<Animator>().speed = walkSpeed;
-        float timer = 0;
-        while (timer <= 1f) {
-            robot.transform.position = Vector3.Lerp(startPos, endPos, timer);
-            timer += Time.deltaTime / (1 / walkSpeed);
+        float progress = 0;
+        while (progress <= 1f) {
+            robot.transform.position = Vector3.Lerp(startPos, endPos, progress);
+            progress += Time.deltaTime / (1 / walkSpeed);
             yield return new WaitForEndOfFrame();
         }
         robot.GetComponent<Animator>().Play("RiverIdle");

@@ -167,20 +167,20 @@ public class Level6GameSettings : GenericGetText {
             newQ.SetActive(false);
 
             int question = Random.Range(0, maxQuestionLength[i]);
-            G6GeneratedQuestions tempQ = new G6GeneratedQuestions();
+            G6GeneratedQuestions generated = new G6GeneratedQuestions();
             for (int j = 0; j < 5; j++) {
                 if (allQuestions[i, question, j] != string.Empty &&
                     allQuestions[i, question, j] != null)
-                    tempQ.questions.Add(allQuestions[i, question, j]);
+                    generated.questions.Add(allQuestions[i, question, j]);
             }
-            questionsCreated.Add(tempQ);
+            questionsCreated.Add(generated);
             Qs.transform.GetChild(i).GetComponent<Level6Question>().questionType = i;
             Qs.transform.GetChild(i).GetComponent<Level6Question>().questionNumber = question;
             Qs.transform.GetChild(i).GetComponent<Level6Question>().step = 0;
 
-            string[] thisQc = allQuestions[i, question, 0].Split('£');
-            newQ.transform.GetChild(0).GetComponent<TextMeshPro>().text = thisQc[0];
-            string[] thisQa = thisQc[1].Split('|');
+            string[] questionAndAnswers = allQuestions[i, question, 0].Split('£');
+            newQ.transform.GetChild(0).GetComponent<TextMeshPro>().text = questionAndAnswers[0];
+            string[] answers = questionAndAnswers[1].Split('|');
 
             List<int> used = new List<int>();
             used.Add(1);
@@ -196,25 +196,25 @@ public class Level6GameSettings : GenericGetText {
                 int rand = Random.Range(0, used.Count);
                 int randN = used[rand];
                 used.RemoveAt(rand);
-                if (thisQa[j].Contains("/")) {
+                if (answers[j].Contains("/")) {
                     newQ.transform.GetChild(randN).GetChild(0).GetComponent<TextMeshPro>().text = "";
-                    if (thisQa[j].Contains(" ")) {
-                        string[] tempA = thisQa[j].Split(' ');
+                    if (answers[j].Contains(" ")) {
+                        string[] mixed = answers[j].Split(' ');
                         newQ.transform.GetChild(randN).GetChild(1).gameObject.SetActive(true);
-                        newQ.transform.GetChild(randN).GetChild(1).GetChild(3).GetComponent<TextMeshPro>().text = tempA[0];
-                        string[] tempB = tempA[1].Split('/');
-                        newQ.transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = tempB[0];
-                        newQ.transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = tempB[1];
+                        newQ.transform.GetChild(randN).GetChild(1).GetChild(3).GetComponent<TextMeshPro>().text = mixed[0];
+                        string[] fraction = mixed[1].Split('/');
+                        newQ.transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = fraction[0];
+                        newQ.transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = fraction[1];
                     } else {
                         newQ.transform.GetChild(randN).GetChild(1).gameObject.SetActive(true);
-                        string[] tempA = thisQa[j].Split('/');
+                        string[] fraction = answers[j].Split('/');
                         newQ.transform.GetChild(randN).GetChild(1).GetChild(3).GetComponent<TextMeshPro>().text = "";
-                        newQ.transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = tempA[0];
-                        newQ.transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = tempA[1];
+                        newQ.transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = fraction[0];
+                        newQ.transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = fraction[1];
                     }
                 } else {
                     newQ.transform.GetChild(randN).GetChild(1).gameObject.SetActive(false);
-                    newQ.transform.GetChild(randN).GetChild(0).GetComponent<TextMeshPro>().text = thisQa[j];
+                    newQ.transform.GetChild(randN).GetChild(0).GetComponent<TextMeshPro>().text = answers[j];
                 }
 
                 if (j == 0)
@@ -226,9 +226,9 @@ public class Level6GameSettings : GenericGetText {
     }
 
     public void GenerateNextStep(int qtype, int qnNum, int step) {
-        string[] thisQc = allQuestions[qtype, qnNum, step].Split('£');
-        questions[qtype].transform.GetChild(0).GetComponent<TextMeshPro>().text = thisQc[0];
-        string[] thisQa = thisQc[1].Split('|');
+        string[] questionAndAnswers = allQuestions[qtype, qnNum, step].Split('£');
+        questions[qtype].transform.GetChild(0).GetComponent<TextMeshPro>().text = questionAndAnswers[0];
+        string[] answers = questionAndAnswers[1].Split('|');
 
         List<int> used = new List<int>();
         used.Add(1); used.Add(2); used.Add(3); used.Add(4);
@@ -241,27 +241,27 @@ public class Level6GameSettings : GenericGetText {
             int randN = used[rand];
             used.RemoveAt(rand);
 
-            if (thisQa[j].Contains("/")) {
+            if (answers[j].Contains("/")) {
                 questions[qtype].transform.GetChild(randN).GetChild(0).GetComponent<TextMeshPro>().text = "";
-                if (thisQa[j].Contains(" ")) {
-                    string[] tempA = thisQa[j].Split(' ');
+                if (answers[j].Contains(" ")) {
+                    string[] mixed = answers[j].Split(' ');
                     questions[qtype].transform.GetChild(randN).GetChild(1).gameObject.SetActive(true);
-                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(3).GetComponent<TextMeshPro>().text = tempA[0];
-                    string[] tempB = tempA[1].Split('/');
-                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = tempB[0];
-                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = tempB[1];
+                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(3).GetComponent<TextMeshPro>().text = mixed[0];
+                    string[] fraction = mixed[1].Split('/');
+                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = fraction[0];
+                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = fraction[1];
                 }
                 else {
                     questions[qtype].transform.GetChild(randN).GetChild(1).gameObject.SetActive(true);
-                    string[] tempA = thisQa[j].Split('/');
+                    string[] fraction = answers[j].Split('/');
                     questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(3).GetComponent<TextMeshPro>().text = "";
-                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = tempA[0];
-                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = tempA[1];
+                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = fraction[0];
+                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = fraction[1];
                 }
             }
             else {
                 questions[qtype].transform.GetChild(randN).GetChild(1).gameObject.SetActive(false);
-                questions[qtype].transform.GetChild(randN).GetChild(0).GetComponent<TextMeshPro>().text = thisQa[j];
+                questions[qtype].transform.GetChild(randN).GetChild(0).GetComponent<TextMeshPro>().text = answers[j];
             }
 
             if (j == 0)

@@ -92,9 +92,9 @@ public class Level6GameSettings : GenericGetText {
     // Start is called before the first frame update
     public override void Start() {
         base.Start();
-        GameObject temp = GameObject.Find("NotificationCam");
-        if (temp != null) {
-            script = temp.GetComponent<GameScript>();
+        GameObject notificationCam = GameObject.Find("NotificationCam");
+        if (notificationCam != null) {
+            script = notificationCam.GetComponent<GameScript>();
             script.NextStep();
             stage = -1;
         }
@@ -167,20 +167,20 @@ public class Level6GameSettings : GenericGetText {
             newQ.SetActive(false);
 
             int question = Random.Range(0, maxQuestionLength[i]);
-            G6GeneratedQuestions tempQ = new G6GeneratedQuestions();
+            G6GeneratedQuestions generated = new G6GeneratedQuestions();
             for (int j = 0; j < 5; j++) {
                 if (allQuestions[i, question, j] != string.Empty &&
                     allQuestions[i, question, j] != null)
-                    tempQ.questions.Add(allQuestions[i, question, j]);
+                    generated.questions.Add(allQuestions[i, question, j]);
             }
-            questionsCreated.Add(tempQ);
+            questionsCreated.Add(generated);
             Qs.transform.GetChild(i).GetComponent<Level6Question>().questionType = i;
             Qs.transform.GetChild(i).GetComponent<Level6Question>().questionNumber = question;
             Qs.transform.GetChild(i).GetComponent<Level6Question>().step = 0;
 
-            string[] thisQc = allQuestions[i, question, 0].Split('£');
-            newQ.transform.GetChild(0).GetComponent<TextMeshPro>().text = thisQc[0];
-            string[] thisQa = thisQc[1].Split('|');
+            string[] questionAndAnswers = allQuestions[i, question, 0].Split('£');
+            newQ.transform.GetChild(0).GetComponent<TextMeshPro>().text = questionAndAnswers[0];
+            string[] answers = questionAndAnswers[1].Split('|');
 
             List<int> used = new List<int>();
             used.Add(1);
@@ -196,25 +196,25 @@ public class Level6GameSettings : GenericGetText {
                 int rand = Random.Range(0, used.Count);
                 int randN = used[rand];
                 used.RemoveAt(rand);
-                if (thisQa[j].Contains("/")) {
+                if (answers[j].Contains("/")) {
                     newQ.transform.GetChild(randN).GetChild(0).GetComponent<TextMeshPro>().text = "";
-                    if (thisQa[j].Contains(" ")) {
-                        string[] tempA = thisQa[j].Split(' ');
+                    if (answers[j].Contains(" ")) {
+                        string[] mixed = answers[j].Split(' ');
                         newQ.transform.GetChild(randN).GetChild(1).gameObject.SetActive(true);
-                        newQ.transform.GetChild(randN).GetChild(1).GetChild(3).GetComponent<TextMeshPro>().text = tempA[0];
-                        string[] tempB = tempA[1].Split('/');
-                        newQ.transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = tempB[0];
-                        newQ.transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = tempB[1];
+                        newQ.transform.GetChild(randN).GetChild(1).GetChild(3).GetComponent<TextMeshPro>().text = mixed[0];
+                        string[] fraction = mixed[1].Split('/');
+                        newQ.transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = fraction[0];
+                        newQ.transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = fraction[1];
                     } else {
                         newQ.transform.GetChild(randN).GetChild(1).gameObject.SetActive(true);
-                        string[] tempA = thisQa[j].Split('/');
+                        string[] fraction = answers[j].Split('/');
                         newQ.transform.GetChild(randN).GetChild(1).GetChild(3).GetComponent<TextMeshPro>().text = "";
-                        newQ.transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = tempA[0];
-                        newQ.transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = tempA[1];
+                        newQ.transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = fraction[0];
+                        newQ.transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = fraction[1];
                     }
                 } else {
                     newQ.transform.GetChild(randN).GetChild(1).gameObject.SetActive(false);
-                    newQ.transform.GetChild(randN).GetChild(0).GetComponent<TextMeshPro>().text = thisQa[j];
+                    newQ.transform.GetChild(randN).GetChild(0).GetComponent<TextMeshPro>().text = answers[j];
                 }
 
                 if (j == 0)
@@ -226,9 +226,9 @@ public class Level6GameSettings : GenericGetText {
     }
 
     public void GenerateNextStep(int qtype, int qnNum, int step) {
-        string[] thisQc = allQuestions[qtype, qnNum, step].Split('£');
-        questions[qtype].transform.GetChild(0).GetComponent<TextMeshPro>().text = thisQc[0];
-        string[] thisQa = thisQc[1].Split('|');
+        string[] questionAndAnswers = allQuestions[qtype, qnNum, step].Split('£');
+        questions[qtype].transform.GetChild(0).GetComponent<TextMeshPro>().text = questionAndAnswers[0];
+        string[] answers = questionAndAnswers[1].Split('|');
 
         List<int> used = new List<int>();
         used.Add(1); used.Add(2); used.Add(3); used.Add(4);
@@ -241,27 +241,27 @@ public class Level6GameSettings : GenericGetText {
             int randN = used[rand];
             used.RemoveAt(rand);
 
-            if (thisQa[j].Contains("/")) {
+            if (answers[j].Contains("/")) {
                 questions[qtype].transform.GetChild(randN).GetChild(0).GetComponent<TextMeshPro>().text = "";
-                if (thisQa[j].Contains(" ")) {
-                    string[] tempA = thisQa[j].Split(' ');
+                if (answers[j].Contains(" ")) {
+                    string[] mixed = answers[j].Split(' ');
                     questions[qtype].transform.GetChild(randN).GetChild(1).gameObject.SetActive(true);
-                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(3).GetComponent<TextMeshPro>().text = tempA[0];
-                    string[] tempB = tempA[1].Split('/');
-                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = tempB[0];
-                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = tempB[1];
+                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(3).GetComponent<TextMeshPro>().text = mixed[0];
+                    string[] fraction = mixed[1].Split('/');
+                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = fraction[0];
+                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = fraction[1];
                 }
                 else {
                     questions[qtype].transform.GetChild(randN).GetChild(1).gameObject.SetActive(true);
-                    string[] tempA = thisQa[j].Split('/');
+                    string[] fraction = answers[j].Split('/');
                     questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(3).GetComponent<TextMeshPro>().text = "";
-                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = tempA[0];
-                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = tempA[1];
+                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(0).GetComponent<TextMeshPro>().text = fraction[0];
+                    questions[qtype].transform.GetChild(randN).GetChild(1).GetChild(1).GetComponent<TextMeshPro>().text = fraction[1];
                 }
             }
             else {
                 questions[qtype].transform.GetChild(randN).GetChild(1).gameObject.SetActive(false);
-                questions[qtype].transform.GetChild(randN).GetChild(0).GetComponent<TextMeshPro>().text = thisQa[j];
+                questions[qtype].transform.GetChild(randN).GetChild(0).GetComponent<TextMeshPro>().text = answers[j];
             }
 
             if (j == 0)
@@ -332,13 +332,10 @@ public class Level6GameSettings : GenericGetText {
 
     //use a separate function just in case we want to add something to these functions in the future
     public int GridPosToBlockType(Vector2 pos) {
-        int block;
-        block = map[(int)pos.y, (int)pos.x];
-        return block;
+        return map[(int)pos.y, (int)pos.x];
     }
     public GameObject GridPosToGO(Vector2 pos) {
-        GameObject toReturn = mapGO[(int)pos.y, (int)pos.x];
-        return toReturn;
+        return mapGO[(int)pos.y, (int)pos.x];
     }
 
     public void SetValue(Vector2 pos, int newValue) {
@@ -362,8 +359,7 @@ public class Level6GameSettings : GenericGetText {
                 }
                 else {
                     if (movingTo == 2) {
-                        GameObject temp = GridPosToGO(new Vector2(roboGridPos.x, roboGridPos.y + 1));
-                        ShowQuestionStuff(temp);
+                        ShowQuestionStuff(GridPosToGO(new Vector2(roboGridPos.x, roboGridPos.y + 1)));
                         robot.transform.eulerAngles = new Vector3(0, 0, 180);
                         robot.GetComponent<Animator>().Play("RiverIdle");
                     }
@@ -390,8 +386,7 @@ public class Level6GameSettings : GenericGetText {
                 }
                 else {
                     if (movingTo == 2) {
-                        GameObject temp = GridPosToGO(new Vector2(roboGridPos.x, roboGridPos.y - 1));
-                        ShowQuestionStuff(temp);
+                        ShowQuestionStuff(GridPosToGO(new Vector2(roboGridPos.x, roboGridPos.y - 1)));
                         robot.transform.eulerAngles = new Vector3(0, 0, 0);
                         robot.GetComponent<Animator>().Play("RiverIdle");
                     }
@@ -418,8 +413,7 @@ public class Level6GameSettings : GenericGetText {
                 }
                 else {
                     if (movingTo == 2) {
-                        GameObject temp = GridPosToGO(new Vector2(roboGridPos.x - 1, roboGridPos.y));
-                        ShowQuestionStuff(temp);
+                        ShowQuestionStuff(GridPosToGO(new Vector2(roboGridPos.x - 1, roboGridPos.y)));
                         robot.transform.eulerAngles = new Vector3(0, 0, 270);
                         robot.GetComponent<Animator>().Play("RiverIdle");
                     }
@@ -446,8 +440,7 @@ public class Level6GameSettings : GenericGetText {
                 }
                 else {
                     if (movingTo == 2) {
-                        GameObject temp = GridPosToGO(new Vector2(roboGridPos.x + 1, roboGridPos.y));
-                        ShowQuestionStuff(temp);
+                        ShowQuestionStuff(GridPosToGO(new Vector2(roboGridPos.x + 1, roboGridPos.y)));
                         robot.transform.eulerAngles = new Vector3(0, 0, 90);
                         robot.GetComponent<Animator>().Play("RiverIdle");
                     }
@@ -461,32 +454,32 @@ public class Level6GameSettings : GenericGetText {
         }
     }
 
-    private IEnumerator MoveRobot(Vector3 newPos) {
+    private IEnumerator MoveRobot(Vector3 offset) {
         if (running)
             yield return null;
         running = true;
         Vector3 startPos = robot.transform.position;
-        Vector3 endPos = startPos + newPos;
+        Vector3 endPos = startPos + offset;
 
         Vector3 camStart = mapCam.transform.position;
         Vector3 camEnd = camStart;
         HideQuestionStuff();
-        if (newPos.x == 4) {
+        if (offset.x == 4) {
             if (startPos.x - camStart.x >= 6 && !(camStart.x >= camLimits.x + camLimits.width))
-                camEnd = camStart + newPos;
+                camEnd = camStart + offset;
         }
-        else if (newPos.x == -4) {
+        else if (offset.x == -4) {
             if (camStart.x - startPos.x >= 6 && !(camStart.x <= camLimits.x))
-                camEnd = camStart + newPos;
+                camEnd = camStart + offset;
         }
         else
-            camEnd = camStart + newPos;
+            camEnd = camStart + offset;
         tutorial.ChangeStage(1);
         robot.GetComponent<Animator>().speed = walkSpeed;
-        float timer = 0;
-        while (timer <= 1f) {
-            robot.transform.position = Vector3.Lerp(startPos, endPos, timer);
-            timer += Time.deltaTime / (1 / walkSpeed);
+        float progress = 0;
+        while (progress <= 1f) {
+            robot.transform.position = Vector3.Lerp(startPos, endPos, progress);
+            progress += Time.deltaTime / (1 / walkSpeed);
             yield return new WaitForEndOfFrame();
         }
         robot.GetComponent<Animator>().Play("RiverIdle");
@@ -505,8 +498,8 @@ public class Level6GameSettings : GenericGetText {
             if (walkSpeed < 4)
                 walkSpeed++;
             SetValue(roboGridPos, 0);
-            GameObject grr = Instantiate(textPopUp, new Vector3(0, 0, -2), Quaternion.identity);
-            grr.GetComponent<TextMeshPro>().text = "Speed Boost!";
+            GameObject popUp = Instantiate(textPopUp, new Vector3(0, 0, -2), Quaternion.identity);
+            popUp.GetComponent<TextMeshPro>().text = "Speed Boost!";
         }
         if (stoodOn == 5)//blast radius boost
         {
@@ -514,8 +507,8 @@ public class Level6GameSettings : GenericGetText {
             if (blastRadius < 3)
                 blastRadius++;
             SetValue(roboGridPos, 0);
-            GameObject grr = Instantiate(textPopUp, new Vector3(0, 0, -2), Quaternion.identity);
-            grr.GetComponent<TextMeshPro>().text = "Bigger Explosions!";
+            GameObject popUp = Instantiate(textPopUp, new Vector3(0, 0, -2), Quaternion.identity);
+            popUp.GetComponent<TextMeshPro>().text = "Bigger Explosions!";
         }
 
         running = false;
@@ -531,8 +524,8 @@ public class Level6GameSettings : GenericGetText {
 
             int col = 0;
             int.TryParse(info[1], out col);
-            int questionNo = 0;
-            int.TryParse(info[2], out questionNo);
+            int questionType = 0;
+            int.TryParse(info[2], out questionType);
             mapGO[(int)roboGridPos.y, (int)roboGridPos.x] = Instantiate(bomb[col], bottomLeft + new Vector3(roboGridPos.x * distanceBetween, roboGridPos.y * distanceBetween, -0.1f), Quaternion.identity);
 
             int oldVal = GridPosToBlockType(roboGridPos);
@@ -541,7 +534,7 @@ public class Level6GameSettings : GenericGetText {
             GameObject runAway = Instantiate(textPopUp, new Vector3(0, 0, -2), Quaternion.identity);
             runAway.GetComponent<TextMeshPro>().text = "Run Away!";
             Destroy(runAway, 2);
-            StartCoroutine(Explode(mapGO[(int)roboGridPos.y, (int)roboGridPos.x], oldVal, currentBombVal, rp, col, questionNo));
+            StartCoroutine(Explode(mapGO[(int)roboGridPos.y, (int)roboGridPos.x], oldVal, currentBombVal, rp, col, questionType));
         }
     }
 
@@ -570,13 +563,13 @@ public class Level6GameSettings : GenericGetText {
     }
 
 
-    private IEnumerator Explode(GameObject bomb, int oldValue, string currentBombVal, Vector2 bombPos, int col, int questionNo) {
+    private IEnumerator Explode(GameObject bomb, int oldValue, string currentBombVal, Vector2 bombPos, int col, int questionType) {
         bool anyCorrect = false;
         yield return new WaitForSeconds(3);
         Destroy(bomb);
         
         SetValue(bombPos,oldValue);
-        if(DamageTile(bombPos, 0, currentBombVal, col, questionNo)) {
+        if(DamageTile(bombPos, 0, currentBombVal, col, questionType)) {
             anyCorrect = true;
         }
 
@@ -590,12 +583,12 @@ public class Level6GameSettings : GenericGetText {
 
                 for (int k = 0; k < newPos.Length; k++) {
                         if (newPos[k].x >= 0 && newPos[k].x < width && newPos[k].y >= 0 && newPos[k].y < height) {
-                            int bt = GridPosToBlockType(newPos[k]);
-                            if (directions[k] == false && bt != 1) {
-                                if (DamageTile(newPos[k], bt, currentBombVal, col, questionNo)) {
+                            int blockType = GridPosToBlockType(newPos[k]);
+                            if (directions[k] == false && blockType != 1) {
+                                if (DamageTile(newPos[k], blockType, currentBombVal, col, questionType)) {
                                     anyCorrect = true;
                                 }
-                                switch (bt) {
+                                switch (blockType) {
                                     case 0: break;
                                     case 2://wooden wall
                                         break;
@@ -619,25 +612,25 @@ public class Level6GameSettings : GenericGetText {
         }
     }
 
-    public bool DamageTile(Vector2 pos, int what, string currentBombVal, int exploColour, int questionNo) {
+    public bool DamageTile(Vector2 pos, int blockType, string currentBombVal, int exploColour, int questionType) {
         bool wasWall = false;
-        GameObject haha = Instantiate(explosions, bottomLeft + new Vector3(pos.x * distanceBetween, pos.y * distanceBetween, -0.1f), Quaternion.identity);
-        haha.GetComponent<SpriteRenderer>().color = exploColors[exploColour];
-        Destroy(haha, 0.5f);
+        GameObject explosion = Instantiate(explosions, bottomLeft + new Vector3(pos.x * distanceBetween, pos.y * distanceBetween, -0.1f), Quaternion.identity);
+        explosion.GetComponent<SpriteRenderer>().color = exploColors[exploColour];
+        Destroy(explosion, 0.5f);
         if (pos == roboGridPos)
         {
             TakeDamage(1);
         }
-        if (what == 2)//wooden wall
+        if (blockType == 2)//wooden wall
         {
-            if (currentBombVal == "correct" && questionNo == GridPosToGO(pos).GetComponent<Level6Question>().questionType) {
+            if (currentBombVal == "correct" && questionType == GridPosToGO(pos).GetComponent<Level6Question>().questionType) {
                 wasWall = true;
                 print("break wall:" + GridPosToGO(pos));
                 numCorrect++;
                 SortAnsweredTopics(topicKey, true, timer);
                 GridPosToGO(pos).GetComponent<Level6Question>().DamageWall();
             }
-            else if (currentBombVal != "correct" && questionNo == GridPosToGO(pos).GetComponent<Level6Question>().questionType) {
+            else if (currentBombVal != "correct" && questionType == GridPosToGO(pos).GetComponent<Level6Question>().questionType) {
                 numIncorrect++;
                 SortAnsweredTopics(topicKey, false, timer);
             }
@@ -746,17 +739,17 @@ public class Level6GameSettings : GenericGetText {
     //Player has won the game, transition time!
     #region EndGame
     public void EndGame() {
-        GameObject temp = GameObject.Find("NotificationCam");
-        if (temp != null) {
-            GameObject temp2 = GameObject.Find("Save Object");
-            if (temp2 != null) {
-                temp2.GetComponent<FramingSave>().topics = answeredTopics;
-                temp2.GetComponent<FramingSave>().DoSave();
+        GameObject notificationCam = GameObject.Find("NotificationCam");
+        if (notificationCam != null) {
+            GameObject saveObject = GameObject.Find("Save Object");
+            if (saveObject != null) {
+                saveObject.GetComponent<FramingSave>().topics = answeredTopics;
+                saveObject.GetComponent<FramingSave>().DoSave();
             }
         }
 
-        GameObject hm = Instantiate(textPopUp, new Vector3(0, 0, -4), Quaternion.identity);
-        hm.GetComponent<TextMeshPro>().text = "LEVEL COMPLETE!";
+        GameObject popUp = Instantiate(textPopUp, new Vector3(0, 0, -4), Quaternion.identity);
+        popUp.GetComponent<TextMeshPro>().text = "LEVEL COMPLETE!";
         if (script != null) {
             StartCoroutine(NS());
         }
@@ -810,18 +803,18 @@ public class Level6GameSettings : GenericGetText {
             if (helpMenu.transform.GetChild(2).GetChild(i).name.Contains("Page"))
                 helpMenu.transform.GetChild(2).GetChild(i).gameObject.SetActive(false);
         }
-        GameObject temp = GameObject.Find("NotificationCam");
-        if (temp != null)
-            temp.transform.GetChild(1).gameObject.SetActive(true);
+        GameObject notificationCam = GameObject.Find("NotificationCam");
+        if (notificationCam != null)
+            notificationCam.transform.GetChild(1).gameObject.SetActive(true);
         Time.timeScale = 1;
     }
 
     private void OpenHelp() {
         helpMenu.SetActive(true);
         helpMenu.transform.GetChild(2).GetChild(1).gameObject.SetActive(true);
-        GameObject temp = GameObject.Find("NotificationCam");
-        if (temp != null)
-            temp.transform.GetChild(1).gameObject.SetActive(false);
+        GameObject notificationCam = GameObject.Find("NotificationCam");
+        if (notificationCam != null)
+            notificationCam.transform.GetChild(1).gameObject.SetActive(false);
         Time.timeScale = 0;
     }
 

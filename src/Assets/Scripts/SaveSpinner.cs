@@ -4,21 +4,21 @@ using UnityEngine;
 
 public class SaveSpinner : MonoBehaviour
 {
-    private FramingSave saveing;
+    private FramingSave save;
 
     public Transform saving;
     
     private void Start()
     {
         DontDestroyOnLoad(gameObject);
-        saveing = GameObject.Find("Save Object").GetComponent<FramingSave>();
+        save = GameObject.Find("Save Object").GetComponent<FramingSave>();
         StartCoroutine(Saving());
     }
 
     private IEnumerator Saving()
     {
         float time = 0;
-        while(saveing.isSaving && time < 1)
+        while(save.isSaving && time < 1)
         {
             yield return new WaitForEndOfFrame();
             time += Time.deltaTime;

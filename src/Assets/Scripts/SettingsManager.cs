@@ -71,10 +71,10 @@ public class SettingsManager : MonoBehaviour
     {
         Vector3 start = Vector3.zero;
         Vector3 end = Vector3.one;
-        Color startC = new Color(1, 1, 1, 0);
-        Color endC = Color.white;
-        Color startC2 = new Color(1, 1, 1, 0);
-        Color endC2 = new Color(1, 1, 1, 0.5f);
+        Color coverStart = new Color(1, 1, 1, 0);
+        Color coverEnd = Color.white;
+        Color backStart = new Color(1, 1, 1, 0);
+        Color backEnd = new Color(1, 1, 1, 0.5f);
 
         if(open)
         {
@@ -85,19 +85,19 @@ public class SettingsManager : MonoBehaviour
         {
             start = Vector3.one;
             end = Vector3.zero;
-            endC = startC;
-            startC = Color.white;
+            coverEnd = coverStart;
+            coverStart = Color.white;
 
-            endC2 = startC2;
-            startC2 = new Color(1, 1, 1, 0.5f);
+            backEnd = backStart;
+            backStart = new Color(1, 1, 1, 0.5f);
         }
 
         float timer = 0;
 
         while(timer < 0.25f)
         {
-            cover.color = Color.Lerp(startC, endC, timer / 0.25f);
-            background.color = Color.Lerp(startC2, endC2, timer / 0.25f);
+            cover.color = Color.Lerp(coverStart, coverEnd, timer / 0.25f);
+            background.color = Color.Lerp(backStart, backEnd, timer / 0.25f);
 
             foreach(Transform box in boxes)
             {
@@ -108,8 +108,8 @@ public class SettingsManager : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        cover.color = endC;
-        background.color = endC2;
+        cover.color = coverEnd;
+        background.color = backEnd;
 
         foreach(Transform box in boxes)
         {

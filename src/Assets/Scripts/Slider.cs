@@ -180,25 +180,25 @@ public class Slider : MonoBehaviour {
 			transform.position = new Vector3 (transform.position.x, limit2.y - offset,transform.position.z);
 		}
 	}
-	public void Scroll(float box){
-		if (!float.IsNaN(max * box)) {
-			if(mode == Mode.ScrollBar) scroll.localPosition = new Vector3(0, max * box, 0);
-			else if (mode == Mode.Slider) scroll.localPosition = new Vector3((max * box)+ startLimit1.x, 0, 0);
+	public void Scroll(float fraction){
+		if (!float.IsNaN(max * fraction)) {
+			if(mode == Mode.ScrollBar) scroll.localPosition = new Vector3(0, max * fraction, 0);
+			else if (mode == Mode.Slider) scroll.localPosition = new Vector3((max * fraction)+ startLimit1.x, 0, 0);
 		}
 	}
 	void Update () {
-		float scrollActive = Input.GetAxis("Mouse ScrollWheel");
+		float wheel = Input.GetAxis("Mouse ScrollWheel");
 		if(active) {
-			if(scrollActive != 0f && mode != Mode.Slider) Swiped(new Vector3(0, -scrollActive * scrollSpeed, 0));
+			if(wheel != 0f && mode != Mode.Slider) Swiped(new Vector3(0, -wheel * scrollSpeed, 0));
 		}
 	}
-	public void SetHeight(int noChildren) {
-		if((float)noChildren / width <= visibleHeight){
+	public void SetHeight(int childCount) {
+		if((float)childCount / width <= visibleHeight){
 			transform.parent.gameObject.SetActive(false);
 		} else {
 			transform.parent.gameObject.SetActive(true);
 		}
-		max = (Mathf.CeilToInt ((float)noChildren / width) - visibleHeight) * height;
+		max = (Mathf.CeilToInt ((float)childCount / width) - visibleHeight) * height;
 		startLimit1 = new Vector2(initLimit1.x, initLimit1.y);
 		startLimit2 = new Vector2(initLimit2.x, initLimit2.y);
 		limit1 = new Vector2 (startLimit1.x + transform.parent.position.x, startLimit1.y + transform.parent.position.y);
@@ -206,9 +206,9 @@ public class Slider : MonoBehaviour {
 		value = 0;
 		Scroll(value);
 	}
-	public void JumpTo(int height){
-		float max = Mathf.CeilToInt ((float)scroll.childCount / width) - visibleHeight;
-		value = Mathf.Clamp(1f/max * height, 0, 1); 
+	public void JumpTo(int row){
+		float maxRow = Mathf.CeilToInt ((float)scroll.childCount / width) - visibleHeight;
+		value = Mathf.Clamp(1f/maxRow * row, 0, 1); 
 		scroll.localPosition = new Vector3 (0, Mathf.Clamp(value * this.max, 0,this.max), 0);
 		float topPosY = GetComponent<SpriteRenderer> ().bounds.size.y / 2;
 		float offset = (limit2.y - limit1.y) * value;

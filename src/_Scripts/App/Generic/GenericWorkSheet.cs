@@ -42,18 +42,18 @@ public class GenericWorkSheet : GenericGetText {
 		modeSelected.SetActive (true);
 		if(mode[0] == "0") {
 			answers.Clear ();
-			List<WorkSheet> temp = new List<WorkSheet>();
+			List<WorkSheet> rows = new List<WorkSheet>();
 			for (int i = 0; i < ws.Count; i ++) {
 				if (ws [i].worksheetmode == "Worksheet1") {
-					temp.Add (ws [i]);
+					rows.Add (ws [i]);
 				}
 			}
 			for(int j = 0; j < questions.Length; j++) { 
-				int rand = Random.Range (0, temp.Count);
-				questions [j] = temp [rand].questionText;
+				int rand = Random.Range (0, rows.Count);
+				questions [j] = rows [rand].questionText;
 				modeSelected.transform.GetChild (1).GetChild (j).GetComponent<TextMeshPro> ().text = questions [j];
-				answers.Add(temp [rand].answers [0]);
-				temp.RemoveAt (rand);
+				answers.Add(rows [rand].answers [0]);
+				rows.RemoveAt (rand);
 			}
 			List<int> poss = new List<int> ();
 			for(int j = 0; j < 6; j++) {
@@ -64,58 +64,58 @@ public class GenericWorkSheet : GenericGetText {
 			answers.Add (Random.Range (1,9).ToString ());
 			for(int k = 0; k < 6; k++) {
 				int posRand = Random.Range (0, poss.Count);
-				int randomPosi = poss [posRand];
-				modeSelected.transform.GetChild (2).GetChild (k).transform.position = positions [randomPosi];
+				int positionIndex = poss [posRand];
+				modeSelected.transform.GetChild (2).GetChild (k).transform.position = positions [positionIndex];
 				modeSelected.transform.GetChild (2).GetChild (k).GetComponent<TextMeshPro> ().text = answers [k];
 				poss.RemoveAt (posRand);
 			}
 		}
 		if (mode [0] == "1") {
 			answers.Clear ();
-			List<WorkSheet> temp = new List<WorkSheet>();
+			List<WorkSheet> rows = new List<WorkSheet>();
 			for (int i = 0; i < ws.Count; i ++) {
 				if (ws [i].worksheetmode == "Worksheet2") {
-					temp.Add (ws [i]);
+					rows.Add (ws [i]);
 				}
 			}
 			for(int j = 0; j < questions.Length; j++) { 
-				int rand = Random.Range (0, temp.Count);
-				questions [j] = temp [rand].questionText;
+				int rand = Random.Range (0, rows.Count);
+				questions [j] = rows [rand].questionText;
 				modeSelected.transform.GetChild (1).GetChild (j).GetComponent<TextMeshPro> ().text = questions [j];
-				answers.Add(temp [rand].answers [0] + j.ToString());
+				answers.Add(rows [rand].answers [0] + j.ToString());
 				modeSelected.transform.GetChild (1).GetChild (j).GetChild (0).GetComponent<GenericMenus> ().values [0] = "T" + j.ToString();
 				modeSelected.transform.GetChild (1).GetChild (j).GetChild (1).GetComponent<GenericMenus> ().values [0] = "F" + j.ToString();
-				temp.RemoveAt (rand);
+				rows.RemoveAt (rand);
 			}
 		}
 		if (mode [0] == "2") {
 			answers.Clear ();
-			List<WorkSheet> temp = new List<WorkSheet>();
+			List<WorkSheet> rows = new List<WorkSheet>();
 			List<int> poss = new List<int> ();
 			for (int i = 0; i < ws.Count; i ++) {
 				if (ws [i].worksheetmode == "Worksheet3") {
-					temp.Add (ws [i]);
+					rows.Add (ws [i]);
 				}
 			}
 			for(int j = 0; j < questions.Length; j++) { 
-				int rand = Random.Range (0, temp.Count);
-				questions [j] = temp [rand].questionText;
+				int rand = Random.Range (0, rows.Count);
+				questions [j] = rows [rand].questionText;
 				modeSelected.transform.GetChild (1).GetChild (j).GetComponent<TextMeshPro> ().text = questions [j];
-				answers.Add (temp [rand].answers [0]);
+				answers.Add (rows [rand].answers [0]);
 				for(int k = 0; k < 4; k++) {
 					positions [k] = modeSelected.transform.GetChild (1).GetChild (j).GetChild (k).transform.position;
 					poss.Add (k);
 				}
 				for(int k = 0; k < 4; k++) {
 					int posRand = Random.Range (0, poss.Count);
-					int randomPosi = poss [posRand];
-					modeSelected.transform.GetChild (1).GetChild (j).GetChild (k).transform.position = positions [randomPosi];
-					modeSelected.transform.GetChild (1).GetChild (j).GetChild (k).GetChild (0).GetComponent<TextMeshPro> ().text = temp [rand].answers [k];
-					string value = temp [rand].answers [k] + "|" + j.ToString () + "|" + k.ToString ();
+					int positionIndex = poss [posRand];
+					modeSelected.transform.GetChild (1).GetChild (j).GetChild (k).transform.position = positions [positionIndex];
+					modeSelected.transform.GetChild (1).GetChild (j).GetChild (k).GetChild (0).GetComponent<TextMeshPro> ().text = rows [rand].answers [k];
+					string value = rows [rand].answers [k] + "|" + j.ToString () + "|" + k.ToString ();
 					modeSelected.transform.GetChild (1).GetChild (j).GetChild (k).GetComponent<GenericMenus> ().values [0] = value;
 					poss.RemoveAt (posRand);
 				}
-				temp.RemoveAt (rand);
+				rows.RemoveAt (rand);
 			}
 		}
 	}
@@ -145,8 +145,8 @@ public class GenericWorkSheet : GenericGetText {
         string[] multichoice = mc[0].Split('|');
         int i = 0;
         int.TryParse(multichoice[1], out i);
-        int J = 0;
-        int.TryParse(multichoice[2], out J);
+        int choice = 0;
+        int.TryParse(multichoice[2], out choice);
         if (answers[i] == multichoice[0])
         {
             modeSelected.transform.GetChild(1).GetChild(i).GetComponent<TextMeshPro>().color = Color.green;
@@ -161,16 +161,16 @@ public class GenericWorkSheet : GenericGetText {
             modeSelected.transform.GetChild(1).GetChild(i).GetChild(j).GetComponent<GenericMenus>().basicSprite = multichoiceDefault;
             modeSelected.transform.GetChild(1).GetChild(i).GetChild(j).GetComponent<GenericMenus>().hover = multichoiceHover;
         }
-        modeSelected.transform.GetChild(1).GetChild(i).GetChild(J).GetComponent<SpriteRenderer>().sprite = multichoiceSelected;
-        modeSelected.transform.GetChild(1).GetChild(i).GetChild(J).GetComponent<GenericMenus>().basicSprite = multichoiceSelected;
-        modeSelected.transform.GetChild(1).GetChild(i).GetChild(J).GetComponent<GenericMenus>().hover = multichoiceSelected;
+        modeSelected.transform.GetChild(1).GetChild(i).GetChild(choice).GetComponent<SpriteRenderer>().sprite = multichoiceSelected;
+        modeSelected.transform.GetChild(1).GetChild(i).GetChild(choice).GetComponent<GenericMenus>().basicSprite = multichoiceSelected;
+        modeSelected.transform.GetChild(1).GetChild(i).GetChild(choice).GetComponent<GenericMenus>().hover = multichoiceSelected;
 
 
     }
 	void Continue() {
-		GameObject framing = GameObject.Find ("NotificationCam");
-		if (framing != null) {
-			framing.GetComponent<GameScript> ().NextStep ();
+		GameObject notificationCam = GameObject.Find ("NotificationCam");
+		if (notificationCam != null) {
+			notificationCam.GetComponent<GameScript> ().NextStep ();
 		} 
 	}
 }

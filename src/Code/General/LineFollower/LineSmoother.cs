@@ -43,7 +43,7 @@ public class LineSmoother : MonoBehaviour
                 for (int j = 1; j < inBetween; j++)
                 {
 
-                    float time = (float)j / (float)inBetween + i;
+                    float time = (float)j / inBetween + i;
                     Vector3 pos = new Vector3(curveX.Evaluate(time), curveY.Evaluate(time), curveZ.Evaluate(time));//Calculated the position
                     values.Add(pos);//Adds the position
                 }

@@ -367,8 +367,7 @@ public class TextEntry : MonoBehaviour
             highBound++;
         }
 
-        int2 returnValue = new int2(Mathf.Clamp(lowBound, 0, 9999), Mathf.Clamp(highBound, 0, 9999));
-        return returnValue;
+        return new int2(Mathf.Clamp(lowBound, 0, 9999), Mathf.Clamp(highBound, 0, 9999));
     }
 
     public void Switch()

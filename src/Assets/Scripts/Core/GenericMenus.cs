@@ -120,9 +120,9 @@ public class GenericMenus : MonoBehaviour {
             if (disabledMat != null) GetComponentInChildren<TMPro.TextMeshPro>().fontMaterial = defaultMat; 
             else GetComponentInChildren<TMPro.TextMeshPro>().color = originalTextColour;
         }
-        var sprites = GetComponentsInChildren<_2dxFX_GrayScale>();
-        for (int i = 0; i < sprites.Length; i++) {
-            Destroy(sprites[i]);
+        var grayScales = GetComponentsInChildren<_2dxFX_GrayScale>();
+        for (int i = 0; i < grayScales.Length; i++) {
+            Destroy(grayScales[i]);
         }
 
         GetComponent<Collider>().enabled = true;

@@ -702,7 +702,7 @@ public class G3Stage1Settings : GenericGetText
 
         if (script != null)
         {
-            StartCoroutine(NS());
+            StartCoroutine(NextStepAfterPause());
         }
         else
         {
@@ -710,7 +710,7 @@ public class G3Stage1Settings : GenericGetText
         }
     }
 
-    private IEnumerator NS()
+    private IEnumerator NextStepAfterPause()
     {
         yield return new WaitForSeconds(1.5f);
         script.NextStep();

@@ -364,16 +364,16 @@ public class G1Stage1Settings : GenericGetText
     int WireIndex(GameObject wire)
     {
         int i = 0;
-        if (wire.name.Contains("Half")) { i = 0; };
-        if (wire.name.Contains("Third")) { i = 1; };
-        if (wire.name.Contains("Quarter")) { i = 2; };
-        if (wire.name.Contains("Fifth")) { i = 3; };
-        if (wire.name.Contains("Sixth")) { i = 4; };
-        if (wire.name.Contains("Seventh")) { i = 5; };
-        if (wire.name.Contains("Eighth")) { i = 6; };
-        if (wire.name.Contains("Ninth")) { i = 7; };
-        if (wire.name.Contains("Tenth")) { i = 8; };
-        if (wire.name.Contains("Twelfth")) { i = 9; };
+        if (wire.name.Contains("Half")) { i = 0; }
+        if (wire.name.Contains("Third")) { i = 1; }
+        if (wire.name.Contains("Quarter")) { i = 2; }
+        if (wire.name.Contains("Fifth")) { i = 3; }
+        if (wire.name.Contains("Sixth")) { i = 4; }
+        if (wire.name.Contains("Seventh")) { i = 5; }
+        if (wire.name.Contains("Eighth")) { i = 6; }
+        if (wire.name.Contains("Ninth")) { i = 7; }
+        if (wire.name.Contains("Tenth")) { i = 8; }
+        if (wire.name.Contains("Twelfth")) { i = 9; }
         return i;
     }
 
@@ -405,7 +405,7 @@ public class G1Stage1Settings : GenericGetText
 
         if (script != null)
         {
-            StartCoroutine(NS());
+            StartCoroutine(NextStepAfterPause());
         }
         else
         {
@@ -413,7 +413,7 @@ public class G1Stage1Settings : GenericGetText
         }
     }
 
-    IEnumerator NS()
+    IEnumerator NextStepAfterPause()
     {
         yield return new WaitForSeconds(1.5f);
         script.NextStep();

@@ -255,7 +255,7 @@ public class Game4Settings : GenericGetText
             string[] parts = qtxt.Split(' ');
             string[] fraction = parts[0].Split('/');
 
-            txtObj.text = (@"\frac{" + fraction[0] + "}{" + fraction[1] + "} " + parts[1] + " " + parts[2]); ;
+            txtObj.text = (@"\frac{" + fraction[0] + "}{" + fraction[1] + "} " + parts[1] + " " + parts[2]);
         }
         if (stage == 2)
         {
@@ -515,8 +515,8 @@ public class Game4Settings : GenericGetText
                         txt.GetComponent<TEXDraw3D>().text = txt.GetComponent<TEXDraw3D>().text.Replace("XX", "below");
 
                     }
-                    txt.GetComponent<TEXDraw3D>().text = txt.GetComponent<TEXDraw3D>().text.Replace("YY", objects[j].name); ;
-                    txt.GetComponent<TEXDraw3D>().text = txt.GetComponent<TEXDraw3D>().text.Replace("(Clone)", string.Empty); ;
+                    txt.GetComponent<TEXDraw3D>().text = txt.GetComponent<TEXDraw3D>().text.Replace("YY", objects[j].name);
+                    txt.GetComponent<TEXDraw3D>().text = txt.GetComponent<TEXDraw3D>().text.Replace("(Clone)", string.Empty);
 
                 }
                 else
@@ -568,14 +568,14 @@ public class Game4Settings : GenericGetText
         if (script != null)
         {
            
-            StartCoroutine(NS());
+            StartCoroutine(NextStepAfterPause());
         }
         else
         {
             StartGame();
         }
     }
-    IEnumerator NS()
+    IEnumerator NextStepAfterPause()
     {
         yield return new WaitForSeconds(1.5f);
         script.NextStep();

@@ -751,13 +751,13 @@ public class Level6GameSettings : GenericGetText {
         GameObject popUp = Instantiate(textPopUp, new Vector3(0, 0, -4), Quaternion.identity);
         popUp.GetComponent<TextMeshPro>().text = "LEVEL COMPLETE!";
         if (script != null) {
-            StartCoroutine(NS());
+            StartCoroutine(NextStepAfterPause());
         }
         else
             StartGame();
     }
 
-    private IEnumerator NS() {
+    private IEnumerator NextStepAfterPause() {
         yield return new WaitForSeconds(1.5f);
         script.NextStep();
     }

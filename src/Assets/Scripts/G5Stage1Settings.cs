@@ -545,7 +545,7 @@ public class G5Stage1Settings : GenericGetText
 
 		if (script != null)
 		{
-			StartCoroutine(NS());
+			StartCoroutine(NextStepAfterPause());
 		}
 		else
 		{
@@ -553,7 +553,7 @@ public class G5Stage1Settings : GenericGetText
 		}
 	}
 
-	IEnumerator NS()
+	IEnumerator NextStepAfterPause()
 	{
 		yield return new WaitForSeconds(1.5f);
 

@@ -50,7 +50,7 @@ public class GenericPulse : MonoBehaviour {
         float pulseTimer = 0;
 
         if (infinitePulse) {
-            while (1 == 1) {
+            while (true) {
 
                 while (pulseTimer < 1) {
 

@@ -638,7 +638,7 @@ public class Game2Settings : GenericGetText
         popUp.GetComponent<TextMeshPro>().text = "LEVEL COMPLETE!";
 		if(script!=null)
 		{
-			StartCoroutine(NS());
+			StartCoroutine(NextStepAfterPause());
 		}
 		else
 		{
@@ -646,7 +646,7 @@ public class Game2Settings : GenericGetText
 		}
     }
 
-    IEnumerator NS()
+    IEnumerator NextStepAfterPause()
     {
         yield return new WaitForSeconds(1.5f);
         script.NextStep();

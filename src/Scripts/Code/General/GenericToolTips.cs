@@ -50,7 +50,7 @@ public class GenericToolTips : MonoBehaviour
         //Override the value if we have a setting that requires it
         if (overrideTTS != Overrider.None)
         {
-            textInfo.useTTS = (overrideTTS == Overrider.Always) ? true : false;
+            textInfo.useTTS = overrideTTS == Overrider.Always;
         }
 
         Vector2 localBuffer = textInfo.buffer;
